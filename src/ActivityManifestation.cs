@@ -8,7 +8,7 @@ using Android.Content;
 using Android.Graphics;
 using Android.Views.Animations;
 using Android.Media;
-using static Android_PsychicMiniGames.Ads;
+using Android_PsychicMiniGames.Ads;
 using Android.Gms.Ads;
 using System.Threading.Tasks;
 using MainPage.Ads;
