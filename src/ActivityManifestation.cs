@@ -13,7 +13,6 @@ using Android.Gms.Ads;
 using System.Threading.Tasks;
 using MainPage.Ads;
 using Android.Gms.Ads.Interstitial;
-using System.Diagnostics;
 using Android.Gms.Ads.Rewarded;
 using static Android_PsychicMiniGames.MainActivity;
 using System.Runtime.InteropServices;

@@ -591,7 +591,7 @@ namespace Android_PsychicMiniGames
         void BonusRR()
         {
             RaldaTro.FirebaseCodeCheck fCheck = new RaldaTro.FirebaseCodeCheck();
-            fCheck.PopulateCodeList(0); //0 = Insta
+            fCheck.PopulateCodeList(1); //1 = Rice Race
 
             Android.App.AlertDialog.Builder builder = new Android.App.AlertDialog.Builder(this, Resource.Style.MyAlertDialogStyle);
             builder.SetTitle("Rice Race Bonus");
