@@ -80,8 +80,10 @@ namespace Android.Gms.Ads.Interstitial
     public class InterstitialAd
     {
         public FullScreenContentCallback FullScreenContentCallback { get; set; }
+        // Test hook: how many interstitials have been shown in this process.
+        public static int Shown { get; private set; }
         public static void Load(Context context, string adUnitId, AdRequest request, InterstitialAdLoadCallback callback) => AdLoop.Post(() => callback.OnAdLoaded(new InterstitialAd()));
-        public void Show(Activity activity) => AdLoop.Post(() => FullScreenContentCallback?.OnAdDismissedFullScreenContent());
+        public void Show(Activity activity) { Shown++; AdLoop.Post(() => FullScreenContentCallback?.OnAdDismissedFullScreenContent()); }
     }
 }
 
