@@ -38,7 +38,8 @@ namespace Plugin.InAppBilling
 
     public class InAppBillingImplementation
     {
-        public async Task<bool> ConnectAsync() => true;
+        // Connecting to the Play billing service never completes at once on a phone: it answers later, on the main loop.
+        public async Task<bool> ConnectAsync() { await Task.Yield(); return true; }
 
         public async Task DisconnectAsync() { }
 
