@@ -1204,14 +1204,6 @@ namespace Android_PsychicMiniGames
             boolVibrationOn = OptionStat.GetBoolean("VibrateOn", true);
             boolRemoveAds = OptionStat.GetBoolean("RemoveAds", false);
 
-            if (boolRemoveAds == true) { RemoveAds(); System.Console.WriteLine("Ad free - promo"); }
-            else
-            {
-                RiceRace.Billing b = new RiceRace.Billing();
-                boolRemoveAds = await b.PurchaseCheckAdFreePurchased();
-                if (boolRemoveAds == true) { RemoveAds(); System.Console.WriteLine("Ad free - IAP"); }
-            }
-
             ISharedPreferences ratingStatus = Android.App.Application.Context.GetSharedPreferences("RatingStatus", FileCreationMode.Private);
             boolRatedProduct = ratingStatus.GetBoolean("ProductRated", false);
             if (boolRatedProduct == false) { boolAsked11 = ratingStatus.GetBoolean("Asked11", false); boolAsked20 = ratingStatus.GetBoolean("Asked20", false); boolAsked30 = ratingStatus.GetBoolean("Asked30", false);  }
@@ -1245,7 +1237,7 @@ namespace Android_PsychicMiniGames
             dblMultiplier = 1;
             if (intDaysInARow > 0)
             {
-                dblMultiplier = (1 + (0.1 * intDaysInARow));
+                dblMultiplier = Math.Round(1 + (0.1 * intDaysInARow), 1);
                 if (dblMultiplier > 2) { dblMultiplier = 2; }
             }
 
@@ -1256,6 +1248,15 @@ namespace Android_PsychicMiniGames
 
             bool blnName = OptionStat.GetBoolean("AskedNameInitial", false);
             if (blnName == false) { FadeInNameBox(); }
+
+            // Last: the store answers later, and requestRating() runs as soon as this awaits.
+            if (boolRemoveAds == true) { RemoveAds(); System.Console.WriteLine("Ad free - promo"); }
+            else
+            {
+                RiceRace.Billing b = new RiceRace.Billing();
+                boolRemoveAds = await b.PurchaseCheckAdFreePurchased();
+                if (boolRemoveAds == true) { RemoveAds(); System.Console.WriteLine("Ad free - IAP"); }
+            }
         }
 
         private void requestRating()
@@ -1366,13 +1367,14 @@ namespace Android_PsychicMiniGames
                 if (strLastGame.Length < 6) { i = 1; } // No date/stat saved. Set to day 1.
                 else
                 {
-                    var b = (d - Convert.ToDateTime(strLastGame)).Days; // Calculate # date difference between dates.
+                    var b = (d - Convert.ToDateTime(strLastGame, System.Globalization.CultureInfo.InvariantCulture)).Days; // Calculate # date difference between dates.
                     if (Convert.ToInt16(b) == 1) { i++; } // One day in a row. Increment day value.
+                    else if (b > 1) { i = 1; } // A day missed. Back to day 1.
                 }
 
                 var prefsEditor = DaySts.Edit();
                 prefsEditor.PutInt("DaysInRow", i);
-                prefsEditor.PutString("LastGame", d.ToString("MM/dd/yyyy"));
+                prefsEditor.PutString("LastGame", d.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture));
                 prefsEditor.Commit();
 
                 Check7Days(i);
