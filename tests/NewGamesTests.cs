@@ -16,7 +16,7 @@ public class NewGamesTests
         for (int i = 0; i < intNexts; i++) { Assert.True(Device.Tap("imageNextGame")); }
         Assert.Equal(strGameName, App.Text("tboxGameName"));
         Assert.True(Device.Tap("imageBonus"));
-        Assert.True(Device.WaitFor(() => Device.Current.GetType().Name == strActivity));
+        Assert.True(Device.WaitFor(() => Device.Current?.GetType().Name == strActivity));
         var r = new Random();
         for (int intRound = 1; intRound <= intRounds; intRound++)
         {
