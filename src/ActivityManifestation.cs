@@ -552,12 +552,12 @@ namespace Android_PsychicMiniGames
                     intSplitCard2 = rndChoice5050.Next(4, 7);
 
                     //Hack button disable
-                    ImageView imageHat = FindViewById<ImageView>(Resource.Id.image_hb1);
-                    ImageView imageTurban = FindViewById<ImageView>(Resource.Id.image_hb2);
-                    ImageView imageHijab = FindViewById<ImageView>(Resource.Id.image_hb3);
-                    ImageView imageCap = FindViewById<ImageView>(Resource.Id.image_hb4);
-                    ImageView imageFez = FindViewById<ImageView>(Resource.Id.image_hb5);
-                    ImageView imageSalwar = FindViewById<ImageView>(Resource.Id.image_hb6);
+                    ImageView imageHat = FindViewById<ImageView>(Resource.Id.image_hbSelect1);
+                    ImageView imageTurban = FindViewById<ImageView>(Resource.Id.image_hbSelect2);
+                    ImageView imageHijab = FindViewById<ImageView>(Resource.Id.image_hbSelect3);
+                    ImageView imageCap = FindViewById<ImageView>(Resource.Id.image_hbSelect4);
+                    ImageView imageFez = FindViewById<ImageView>(Resource.Id.image_hbSelect5);
+                    ImageView imageSalwar = FindViewById<ImageView>(Resource.Id.image_hbSelect6);
                     if (intSplitCard1 != 1) { imageHat.Enabled = false; imageHat.Alpha = 0.2f; }
                     if (intSplitCard1 != 2) { imageTurban.Enabled = false; imageTurban.Alpha = 0.2f; }
                     if (intSplitCard1 != 3) { imageHijab.Enabled = false; imageHijab.Alpha = 0.2f; }
@@ -641,12 +641,12 @@ namespace Android_PsychicMiniGames
                 intSplitCard2 = rndChoice5050.Next(4, 7);
 
                 //Hack button disable
-                ImageView imageHat = FindViewById<ImageView>(Resource.Id.image_hb1);
-                ImageView imageTurban = FindViewById<ImageView>(Resource.Id.image_hb2);
-                ImageView imageHijab = FindViewById<ImageView>(Resource.Id.image_hb3);
-                ImageView imageCap = FindViewById<ImageView>(Resource.Id.image_hb4);
-                ImageView imageFez = FindViewById<ImageView>(Resource.Id.image_hb5);
-                ImageView imageSalwar = FindViewById<ImageView>(Resource.Id.image_hb6);
+                ImageView imageHat = FindViewById<ImageView>(Resource.Id.image_hbSelect1);
+                ImageView imageTurban = FindViewById<ImageView>(Resource.Id.image_hbSelect2);
+                ImageView imageHijab = FindViewById<ImageView>(Resource.Id.image_hbSelect3);
+                ImageView imageCap = FindViewById<ImageView>(Resource.Id.image_hbSelect4);
+                ImageView imageFez = FindViewById<ImageView>(Resource.Id.image_hbSelect5);
+                ImageView imageSalwar = FindViewById<ImageView>(Resource.Id.image_hbSelect6);
                 if (intSplitCard1 != 1) { imageHat.Enabled = false; imageHat.Alpha = 0.2f; }
                 if (intSplitCard1 != 2) { imageTurban.Enabled = false; imageTurban.Alpha = 0.2f; }
                 if (intSplitCard1 != 3) { imageHijab.Enabled = false; imageHijab.Alpha = 0.2f; }
@@ -889,12 +889,12 @@ namespace Android_PsychicMiniGames
         /// </summary>
         private void FadeButtonsIn()
         {
-            ImageView imageHat = FindViewById<ImageView>(Resource.Id.image_hb1);
-            ImageView imageTurban = FindViewById<ImageView>(Resource.Id.image_hb2);
-            ImageView imageHijab = FindViewById<ImageView>(Resource.Id.image_hb3);
-            ImageView imageCap = FindViewById<ImageView>(Resource.Id.image_hb4);
-            ImageView imageFez = FindViewById<ImageView>(Resource.Id.image_hb5);
-            ImageView imageSalwar = FindViewById<ImageView>(Resource.Id.image_hb6);
+            ImageView imageHat = FindViewById<ImageView>(Resource.Id.image_hbSelect1);
+            ImageView imageTurban = FindViewById<ImageView>(Resource.Id.image_hbSelect2);
+            ImageView imageHijab = FindViewById<ImageView>(Resource.Id.image_hbSelect3);
+            ImageView imageCap = FindViewById<ImageView>(Resource.Id.image_hbSelect4);
+            ImageView imageFez = FindViewById<ImageView>(Resource.Id.image_hbSelect5);
+            ImageView imageSalwar = FindViewById<ImageView>(Resource.Id.image_hbSelect6);
             imageHat.Alpha = imageTurban.Alpha = imageHijab.Alpha = imageCap.Alpha = imageFez.Alpha = imageSalwar.Alpha = 1;
             imageHat.Enabled = imageTurban.Enabled = imageHijab.Enabled = imageCap.Enabled = imageFez.Enabled = imageSalwar.Enabled = true;
             this.ImageFadeIn(Resource.Id.image_hb1, 0);
@@ -914,10 +914,6 @@ namespace Android_PsychicMiniGames
             boolButtonsEnabled = true;
             CheckCharmCount();
         }
-        /// <summary>
-        /// Only five of each of the two picture sets are faded here; image_hb6 and image_hbSelect6
-        /// keep their state.
-        /// </summary>
         private void FadeButtonsOut()
         {
             this.ImageFadeOut(Resource.Id.image_hbSelect1, 0);
@@ -925,11 +921,13 @@ namespace Android_PsychicMiniGames
             this.ImageFadeOut(Resource.Id.image_hbSelect3, 100);
             this.ImageFadeOut(Resource.Id.image_hbSelect4, 150);
             this.ImageFadeOut(Resource.Id.image_hbSelect5, 200);
+            this.ImageFadeOut(Resource.Id.image_hbSelect6, 250);
             this.ImageFadeOut(Resource.Id.image_hb1, 200);
             this.ImageFadeOut(Resource.Id.image_hb2, 250);
             this.ImageFadeOut(Resource.Id.image_hb3, 300);
             this.ImageFadeOut(Resource.Id.image_hb4, 350);
             this.ImageFadeOut(Resource.Id.image_hb5, 400);
+            this.ImageFadeOut(Resource.Id.image_hb6, 450);
         }
 
         private void SparkleAnimation(bool boolInitial)
@@ -1252,8 +1250,7 @@ namespace Android_PsychicMiniGames
 
 
         /// <summary>
-        /// statsManifest holds values already loaded, with index 0 the top score and index 1 the
-        /// total points; the update is based on them, not on a new read.
+        /// The stored top score and total points are read back, so a replayed game adds to them.
         /// </summary>
         public static void SaveScoreData(int score, int points)
         {
@@ -1262,7 +1259,7 @@ namespace Android_PsychicMiniGames
 
 
 
-            if (score > statsManifest[0])
+            if (score > prefs.GetInt("TopScoreManifest", 0))
             {
                 prefEditor.PutInt("TopScoreManifest", score);
             }
@@ -1271,7 +1268,7 @@ namespace Android_PsychicMiniGames
             // way.
             if (MainActivity.boolOnline == true)
             {
-                prefEditor.PutInt("TotalPointsManifest", statsManifest[1] + points);
+                prefEditor.PutInt("TotalPointsManifest", prefs.GetInt("TotalPointsManifest", 0) + points);
                 // Each game adds "~MA" and its points to the history string, which starts as
                 // "History: " when nothing is stored.
                 prefEditor.PutString("PointsHistory", PointsHistory() + "~MA" + points);
