@@ -1314,8 +1314,8 @@ namespace Android_PsychicMiniGames
 			ISharedPreferences sharedPreferences = Application.Context.GetSharedPreferences("Scores", FileCreationMode.Private);
 			ISharedPreferencesEditor editor = sharedPreferences.Edit();
 
-			// The top score is written only when it beats the stored value in statsRemote[0].
-			if (score > MainActivity.statsRemote[0])
+			// The top score is written only when it beats the stored value.
+			if (score > sharedPreferences.GetInt("TopScoreRemote", 0))
 			{
 				editor.PutInt("TopScoreRemote", score);
 			}
@@ -1324,7 +1324,7 @@ namespace Android_PsychicMiniGames
 			// points through UpdatePoints but leave no history entry.
 			if (MainActivity.boolOnline == true)
 			{
-				editor.PutInt("TotalPointsRemote", MainActivity.statsRemote[1] + points);
+				editor.PutInt("TotalPointsRemote", sharedPreferences.GetInt("TotalPointsRemote", 0) + points);
 				// Each game appends "~RE" plus its points to the history string. A missing key
 				// starts the string from "History: ".
 				editor.PutString("PointsHistory", PointsHistory() + "~RE" + points.ToString());

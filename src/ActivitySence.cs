@@ -848,7 +848,7 @@ namespace Android_PsychicMiniGames
         }
 
         /// <summary>
-        /// The top score is written only when it beats statsScence[0]. Total points and history are
+        /// The top score is written only when it beats the stored one. Total points and history are
         /// written only while boolOnline is set, so offline games add nothing to either.
         /// </summary>
         public static void SaveScoreData(int score, int points)
@@ -857,13 +857,13 @@ namespace Android_PsychicMiniGames
             ISharedPreferences scenceSharedPrefs = Android.App.Application.Context.GetSharedPreferences("Scores", FileCreationMode.Private);
             ISharedPreferencesEditor editor = scenceSharedPrefs.Edit();
 
-            if (score > MainActivity.statsScence[0])
+            if (score > scenceSharedPrefs.GetInt("TopScoreScence", 0))
             {
                 editor.PutInt("TopScoreScence", score);
             }
             if (MainActivity.boolOnline)
             {
-                editor.PutInt("TotalPointsScence", MainActivity.statsScence[1] + points); //Total points saved
+                editor.PutInt("TotalPointsScence", scenceSharedPrefs.GetInt("TotalPointsScence", 0) + points); //Total points saved
                 // Appends a "~SC" entry to the stored history string. When the history is empty it
                 // starts from "History: ".
                 editor.PutString("PointsHistory", PointsHistory() + "~SC" + points.ToString()); //Game itself adds it's own points to the history, as it closes the app on return

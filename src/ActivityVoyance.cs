@@ -1178,20 +1178,19 @@ namespace Android_PsychicMiniGames
         }
         /// <summary>
         /// Writes to the "Scores" preferences file. The top score is written only when it beats the
-        /// cached value; the total and history are updated only while online.
+        /// stored value; the total and history are updated only while online.
         /// </summary>
         public static void SaveScoreData(int score, int points)
         {
             ISharedPreferences pref = Android.App.Application.Context.GetSharedPreferences("Scores", FileCreationMode.Private);
             ISharedPreferencesEditor editor = pref.Edit();
-            // Compares against the in-memory stats array, not the value stored in preferences.
-            if (score > MainActivity.statsVoyance[0])
+            if (score > pref.GetInt("TopScoreVoyance", 0))
             {
                 editor.PutInt("TopScoreVoyance", score);
             }
             if (MainActivity.boolOnline)
             {
-                editor.PutInt("TotalPointsVoyance", (MainActivity.statsVoyance[1]) + points);
+                editor.PutInt("TotalPointsVoyance", pref.GetInt("TotalPointsVoyance", 0) + points);
                 // Appends "~VO" plus the points to the existing history. The first entry turns
                 // "History: " into "History: ~VO1150".
                 editor.PutString("PointsHistory", PointsHistory() + "~VO" + points.ToString());
