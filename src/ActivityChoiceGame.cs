@@ -17,7 +17,7 @@ namespace Android_PsychicMiniGames
     public abstract class ActivityChoiceGame : Activity
     {
         protected int intLayout, intMusic, intRoundCount, intOdds;
-        protected int[] intChoices, intMarkers, intStats;
+        protected int[] intChoices, intMarkers;
         protected string strGame, strHistoryTag;
         Random r = new Random();
         int intRounds = 1;
@@ -342,19 +342,18 @@ namespace Android_PsychicMiniGames
             SaveScoreData(intScore, intTotal);
             MainActivity.CheckChallenges(boolFull, DateTime.Now);
         }
-        // The top score is compared with the cached stats; total and history are kept only while
-        // online, as UpdatePoints does.
+        // Total and history are kept only while online, as UpdatePoints does.
         public void SaveScoreData(int score, int points)
         {
             ISharedPreferences pref = Android.App.Application.Context.GetSharedPreferences("Scores", FileCreationMode.Private);
             ISharedPreferencesEditor editor = pref.Edit();
-            if (score > intStats[0])
+            if (score > pref.GetInt("TopScore" + strGame, 0))
             {
                 editor.PutInt("TopScore" + strGame, score);
             }
             if (MainActivity.boolOnline)
             {
-                editor.PutInt("TotalPoints" + strGame, (intStats[1]) + points);
+                editor.PutInt("TotalPoints" + strGame, pref.GetInt("TotalPoints" + strGame, 0) + points);
                 editor.PutString("PointsHistory", PointsHistory() + strHistoryTag + points.ToString());
             }
             editor.Commit();

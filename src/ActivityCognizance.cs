@@ -12,7 +12,6 @@ namespace Android_PsychicMiniGames
             intMusic = Resource.Raw.LoungeAudio;
             intRoundCount = 15;
             intOdds = 5;
-            intStats = MainActivity.statsCognizance;
             strGame = "Cognizance";
             strHistoryTag = "~CO";
             // Left to right.

@@ -12,7 +12,6 @@ namespace Android_PsychicMiniGames
             intMusic = Resource.Raw.space_sounds;
             intRoundCount = 14;
             intOdds = 2;
-            intStats = MainActivity.statsSentience;
             strGame = "Sentience";
             strHistoryTag = "~SE";
             // Root to crown.
