@@ -9,7 +9,6 @@ using Xunit;
 
 public class AdsTests
 {
-    static int TotalPoints() => Application.Context.GetSharedPreferences("Scores", FileCreationMode.Private).GetInt("TotalPoints", 0);
 
     static bool Visible(string strId) => Device.Run(() => Device.Find(strId).Visibility == ViewStates.Visible);
 
@@ -63,11 +62,11 @@ public class AdsTests
         Assert.True(Device.WaitFor(() => strWhileLoading != null));
         Assert.Equal("Loading", strWhileLoading);
         Assert.True(Device.WaitFor(() => App.Text("btnWatchAd") == "+50 Points"));
-        Assert.Equal(50, TotalPoints());
+        Assert.Equal(50, App.TotalPoints());
         Assert.Contains("+50 IP rewarded!", Device.Toasts);
 
         Assert.True(Device.Tap("btnWatchAd"));
-        Assert.True(Device.WaitFor(() => TotalPoints() == 100));
+        Assert.True(Device.WaitFor(() => App.TotalPoints() == 100));
         Assert.Empty(Device.Errors);
     }
 
@@ -90,13 +89,13 @@ public class AdsTests
         Assert.True(Device.WaitFor(() => Visible("imgWatchVideo")));
         Assert.Equal("Double your total points", App.Text("tboxDoublePointsRemote"));
         int intGamePoints = int.Parse(App.Text("tboxRemoteTotalPoints"));
-        int intBefore = TotalPoints();
+        int intBefore = App.TotalPoints();
         Assert.True(intGamePoints > 0);
 
         Assert.True(Device.Tap("imgWatchVideo"));
         Assert.True(Device.WaitFor(() => App.Text("tboxDoublePointsRemote") == intGamePoints + " Bonus Points awarded!"));
         Device.Idle(300);
-        Assert.Equal(intBefore + intGamePoints, TotalPoints());
+        Assert.Equal(intBefore + intGamePoints, App.TotalPoints());
         Assert.False(Device.Tap("imgWatchVideo"));
         Assert.Equal(intGamePoints + " Bonus Points awarded!", App.Text("tboxDoublePointsRemote"));
         Assert.Empty(Device.Errors);
@@ -115,7 +114,7 @@ public class AdsTests
         Assert.Empty(Banners());
         Assert.False(Visible("BannerLayout"));
         Assert.True(Device.Tap("btnWatchAd"));
-        Assert.True(Device.WaitFor(() => TotalPoints() == 50));
+        Assert.True(Device.WaitFor(() => App.TotalPoints() == 50));
 
         Device.Back();
         Device.Back();
@@ -134,7 +133,7 @@ public class AdsTests
         Assert.True(Device.WaitFor(() => App.Text("btnWatchAd") == "+50 Points"));
         Assert.True(Device.Tap("btnWatchAd"));
         Assert.True(Device.WaitFor(() => Device.Toasts.Contains("Ad Closed")));
-        Assert.Equal(0, TotalPoints());
+        Assert.Equal(0, App.TotalPoints());
         Assert.Equal("Intuition Points: 0", App.Text("tboxPoints"));
         Assert.Empty(Device.Errors);
     }

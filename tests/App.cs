@@ -1,4 +1,5 @@
 // Starts the app on the device stand-in from its launcher activity, as a player opens it.
+using Android.Content;
 using Android.Host;
 using Android.Widget;
 using Android_PsychicMiniGames;
@@ -37,6 +38,10 @@ static class App
         Assert.True(Device.Done("tboxName"));
         Device.Idle(100);
     }
+
+    public static ISharedPreferences Prefs(string strName) => Android.App.Application.Context.GetSharedPreferences(strName, FileCreationMode.Private);
+
+    public static int TotalPoints() => Prefs("Scores").GetInt("TotalPoints", 0);
 
     public static string Text(string strId) => Device.Run(() => ((TextView)Device.Find(strId)).Text);
 }

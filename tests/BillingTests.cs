@@ -11,13 +11,10 @@ using Xunit;
 
 public class BillingTests
 {
-    static ISharedPreferences Prefs(string strName) => Application.Context.GetSharedPreferences(strName, FileCreationMode.Private);
-
-    static int TotalPoints() => Prefs("Scores").GetInt("TotalPoints", 0);
 
     static int[] SavedCharms()
     {
-        var prefs = Prefs("CharmStats");
+        var prefs = App.Prefs("CharmStats");
         return new[] { prefs.GetInt("TimeTurner", 1), prefs.GetInt("5050", 1), prefs.GetInt("Double", 1) };
     }
 
@@ -38,7 +35,7 @@ public class BillingTests
     }
 
     static void SeedCharms(int intTimeTurner, int intGuidance, int intAbundance) =>
-        Prefs("CharmStats").Edit().PutInt("TimeTurner", intTimeTurner).PutInt("5050", intGuidance).PutInt("Double", intAbundance).Commit();
+        App.Prefs("CharmStats").Edit().PutInt("TimeTurner", intTimeTurner).PutInt("5050", intGuidance).PutInt("Double", intAbundance).Commit();
 
     static void WaitForDialog(string strTitle, string strMessage = null) =>
         Assert.True(Device.WaitFor(() => Device.ShowingDialog?.Title == strTitle && (strMessage == null || Device.ShowingDialog.Message == strMessage)),
@@ -114,11 +111,11 @@ public class BillingTests
 
         Assert.True(Device.Tap("btnPurchase10kPoints"));
         WaitForToast("Purchase cancelled.");
-        Assert.Equal(0, TotalPoints());
+        Assert.Equal(0, App.TotalPoints());
 
         StoreStandIn.AcceptPayments = true;
         Buy("btnPurchase10kPoints", "Success!", "You received 10,000 bonus points!");
-        Assert.Equal(10000, TotalPoints());
+        Assert.Equal(10000, App.TotalPoints());
         Assert.Empty(Device.Errors);
     }
 
@@ -130,11 +127,11 @@ public class BillingTests
         Assert.True(Device.Tap("imageBonusMenu"));
         Assert.True(Device.Tap("btnChallenges"));
         Buy("btnPurchase50kPoints", "Success!", "You received 50,000 bonus points!");
-        Assert.Equal(50000, TotalPoints());
+        Assert.Equal(50000, App.TotalPoints());
         Buy("btnPurchase100kPoints", "Success!", "You received 100,000 bonus points!");
-        Assert.Equal(150000, TotalPoints());
+        Assert.Equal(150000, App.TotalPoints());
         Buy("btnPurchase100kPoints", "Success!", "You received 100,000 bonus points!");
-        Assert.Equal(250000, TotalPoints());
+        Assert.Equal(250000, App.TotalPoints());
         Assert.Equal("Intuition Points: 250,000", App.Text("tboxPoints"));
         Assert.Empty(StoreStandIn.Owned);
         Assert.Empty(Device.Errors);
@@ -259,7 +256,7 @@ public class BillingTests
         Assert.True(Device.Tap("btnTime"));
         WaitForDialog("Internet Required", "Please check your connection settings and try again.");
         Assert.Empty(StoreStandIn.Owned);
-        Assert.Equal(0, TotalPoints());
+        Assert.Equal(0, App.TotalPoints());
         Assert.Equal(new[] { 0, 0, 0 }, SavedCharms());
         Assert.Empty(Device.Errors);
     }

@@ -31,9 +31,8 @@ public class GameTests
         Device.Idle(50);
     }
 
-    static ISharedPreferences Prefs(string name) => Application.Context.GetSharedPreferences(name, FileCreationMode.Private);
-    static int Stat(string key) => Device.Run(() => Prefs("Scores").GetInt(key, 0));
-    static string History() => Device.Run(() => Prefs("Scores").GetString("PointsHistory", null));
+    static int Stat(string key) => Device.Run(() => App.Prefs("Scores").GetInt(key, 0));
+    static string History() => Device.Run(() => App.Prefs("Scores").GetString("PointsHistory", null));
     static bool Shown(string id) => Device.Run(() =>
     {
         var view = Device.Find(id);
@@ -130,7 +129,7 @@ public class GameTests
         Assert.Equal(hits, Stat("TopScore" + key));
         Assert.Equal(points, Stat("TotalPoints" + key));
         Assert.Equal("History: ~" + tag + points, History());
-        Assert.True(Device.Run(() => Prefs("Challenges").GetBoolean("FirstGame", false)));
+        Assert.True(Device.Run(() => App.Prefs("Challenges").GetBoolean("FirstGame", false)));
         Assert.Equal(1, Stat("TotalGames"));
     }
 
@@ -273,14 +272,14 @@ public class GameTests
         Assert.Null(History());
         Assert.Equal(0, Stat("TotalPoints"));
         Assert.Equal(0, Stat("TotalGames"));
-        Assert.False(Device.Run(() => Prefs("Challenges").GetBoolean("FirstGame", false)));
+        Assert.False(Device.Run(() => App.Prefs("Challenges").GetBoolean("FirstGame", false)));
         Assert.Empty(Device.Errors);
     }
 
     [Fact]
     public void TimeTurnerIsRefusedInRoundOneAndAfterAHitAndReplaysAMissedRound()
     {
-        Begin<ActivityVoyance>(0, seed: () => Prefs("CharmStats").Edit().PutInt("5050", 20).Commit());
+        Begin<ActivityVoyance>(0, seed: () => App.Prefs("CharmStats").Edit().PutInt("5050", 20).Commit());
         Assert.True(Device.Tap("btnTime"));
         Assert.True(RoundIs("textRound", 1, 20));
         Assert.Equal(1, MainActivity.intCharms[0]);
@@ -306,7 +305,7 @@ public class GameTests
                 Assert.True(Device.Tap("btnTime"));
                 Assert.True(RoundIs("textRound", r, 20));
                 Assert.Equal(0, MainActivity.intCharms[0]);
-                Assert.Equal(0, Device.Run(() => Prefs("CharmStats").GetInt("TimeTurner", 1)));
+                Assert.Equal(0, Device.Run(() => App.Prefs("CharmStats").GetInt("TimeTurner", 1)));
                 open = Open("btnPower", 5);
                 Assert.Equal(2, open.Length);
                 Assert.True(Device.Tap(open[1]));
@@ -358,11 +357,11 @@ public class GameTests
     [Fact]
     public void AbundanceDoublesThePointsInPlaceOfTheDailyMultiplier()
     {
-        Begin<ActivityRemote>(4, seed: () => Prefs("DayStats").Edit().PutInt("DaysInRow", 5).Commit());
+        Begin<ActivityRemote>(4, seed: () => App.Prefs("DayStats").Edit().PutInt("DaysInRow", 5).Commit());
         Assert.Equal(1.5, MainActivity.dblMultiplier);
         Assert.True(Device.Tap("imgPowerDoubleUp"));
         Assert.True(Shown("imageViewPowerUpDoubleUp"));
-        Assert.Equal(0, Device.Run(() => Prefs("CharmStats").GetInt("Double", 1)));
+        Assert.Equal(0, Device.Run(() => App.Prefs("CharmStats").GetInt("Double", 1)));
         int hits = PlayRemote();
         int points = Points(hits, 3, 5) * 2;
         Assert.Equal("2x", App.Text("tboxScoreMultplier"));

@@ -11,16 +11,13 @@ using Xunit;
 
 public class LeaderboardTests
 {
-    static ISharedPreferences Prefs(string strName) => Application.Context.GetSharedPreferences(strName, FileCreationMode.Private);
-
-    static int TotalPoints() => Prefs("Scores").GetInt("TotalPoints", 0);
 
     // A fresh install with this database and earlier saved points, opened and named.
     static void StartWith(string strDatabase, int intPoints = 0, bool boolOnline = true)
     {
         App.Install(boolOnline);
         DatabaseStandIn.Root = JsonNode.Parse(strDatabase).AsObject();
-        Prefs("Scores").Edit().PutInt("TotalPoints", intPoints).Commit();
+        App.Prefs("Scores").Edit().PutInt("TotalPoints", intPoints).Commit();
         App.Open();
         Assert.True(Device.Type("tboxName", "Ann"));
         Assert.True(Device.Done("tboxName"));
@@ -116,7 +113,7 @@ public class LeaderboardTests
         StartWith(strCodes);
         OpenBonusPoints();
         SubmitCode("SocialBonus", "Social Media Bonus", "INSTA77", "Bonus applied succesfully!");
-        Assert.Equal(1000, TotalPoints());
+        Assert.Equal(1000, App.TotalPoints());
         Assert.True(Dimmed("SocialBonus"));
 
         App.Open();
@@ -132,9 +129,9 @@ public class LeaderboardTests
         StartWith(strCodes);
         OpenBonusPoints();
         SubmitCode("RiceRaceBonus", "Rice Race Bonus", "INSTA77", "That code isn't valid.");
-        Assert.Equal(0, TotalPoints());
+        Assert.Equal(0, App.TotalPoints());
         SubmitCode("RiceRaceBonus", "Rice Race Bonus", "RICE777", "Bonus applied succesfully!");
-        Assert.Equal(5000, TotalPoints());
+        Assert.Equal(5000, App.TotalPoints());
         Assert.True(Dimmed("RiceRaceBonus"));
         Assert.False(Dimmed("SocialBonus"));
 
@@ -153,7 +150,7 @@ public class LeaderboardTests
         SubmitCode("SocialBonus", "Social Media Bonus", "INSTA777", "That code isn't valid.");
         SubmitCode("SocialBonus", "Social Media Bonus", "RICE777", "That code isn't valid.");
         SubmitCode("RiceRaceBonus", "Rice Race Bonus", "RICE77", "That code isn't valid.");
-        Assert.Equal(0, TotalPoints());
+        Assert.Equal(0, App.TotalPoints());
         Assert.False(Dimmed("SocialBonus"));
         Assert.False(Dimmed("RiceRaceBonus"));
         Assert.Empty(Device.Errors);
@@ -169,13 +166,13 @@ public class LeaderboardTests
         var redemption = Assert.Single(Redemptions());
         Assert.Equal(3, (int)redemption["Cause"]);
         Assert.Equal(MainActivity.strUsername + " Ann @ann", (string)redemption["Details"]);
-        Assert.Equal(110000 - 50000 + 1000 + 5000, TotalPoints());
-        Assert.True(Prefs("Challenges").GetBoolean("RedeemFirst", false));
-        Assert.True(Prefs("Challenges").GetBoolean("RedeemCharity", false));
+        Assert.Equal(110000 - 50000 + 1000 + 5000, App.TotalPoints());
+        Assert.True(App.Prefs("Challenges").GetBoolean("RedeemFirst", false));
+        Assert.True(App.Prefs("Challenges").GetBoolean("RedeemCharity", false));
 
         Donate("btnCharityRF", "Submit");
         Assert.Equal(2, Redemptions().Length);
-        Assert.Equal(16000, TotalPoints());
+        Assert.Equal(16000, App.TotalPoints());
         Assert.Equal("Intuition Points: 16,000", App.Text("tboxPoints"));
         Assert.Empty(Device.Errors);
     }
@@ -193,14 +190,14 @@ public class LeaderboardTests
         Assert.True(Device.Press("Get Bonus Points"));
         Assert.Equal(ViewStates.Visible, Device.Run(() => Device.Find("layoutLeftIntro").Visibility));
         Assert.Empty(Redemptions());
-        Assert.Equal(150000, TotalPoints());
+        Assert.Equal(150000, App.TotalPoints());
 
         Device.Back();
         Assert.True(Device.Tap("btnCharms"));
         Donate("btnCharityWF", "Close");
         var redemption = Assert.Single(Redemptions());
         Assert.Equal(1, (int)redemption["Cause"]);
-        Assert.Equal(6000, TotalPoints());
+        Assert.Equal(6000, App.TotalPoints());
 
         Assert.True(Device.Tap("btnCharityCH"));
         WaitForDialog("Donate Points", "Are you sure you would like to donate 150000 points to offset 100kg/220lbs of carbon?");
@@ -226,7 +223,7 @@ public class LeaderboardTests
         WaitForDialog("Device Offline");
         Device.Idle(200);
         Assert.Null(DatabaseStandIn.Root["leaderboard"]);
-        Assert.Equal(0, TotalPoints());
+        Assert.Equal(0, App.TotalPoints());
         Assert.Empty(Device.Errors);
     }
 

@@ -10,11 +10,10 @@ using Xunit;
 
 public class MainMenuTests
 {
-    static ISharedPreferences Prefs(string strFile) => Android.App.Application.Context.GetSharedPreferences(strFile, FileCreationMode.Private);
 
     static void Seed(string strFile, string strKey, object value)
     {
-        var editor = Prefs(strFile).Edit();
+        var editor = App.Prefs(strFile).Edit();
         if (value is int i) editor.PutInt(strKey, i);
         else if (value is bool b) editor.PutBoolean(strKey, b);
         else editor.PutString(strKey, (string)value);
@@ -77,8 +76,8 @@ public class MainMenuTests
         Assert.True(Device.Done("tboxName"));
         Device.Idle(50);
         Assert.False(Shown("popupSetYourName"));
-        Assert.Equal("Ann", Prefs("ID").GetString("name", null));
-        string strId = Prefs("ID").GetString("uniqueID", "");
+        Assert.Equal("Ann", App.Prefs("ID").GetString("name", null));
+        string strId = App.Prefs("ID").GetString("uniqueID", "");
         Assert.StartsWith("Ann", strId);
 
         App.Open();
@@ -90,8 +89,8 @@ public class MainMenuTests
         Assert.True(Device.Type("tboxName", "Bob"));
         Tap("btnPopupNameClose");
         Assert.False(Shown("popupSetYourName"));
-        Assert.Equal("Bob", Prefs("ID").GetString("name", null));
-        Assert.Equal(strId, Prefs("ID").GetString("uniqueID", null));
+        Assert.Equal("Bob", App.Prefs("ID").GetString("name", null));
+        Assert.Equal(strId, App.Prefs("ID").GetString("uniqueID", null));
         Assert.Empty(Device.Errors);
     }
 
@@ -107,13 +106,13 @@ public class MainMenuTests
         Assert.Empty(Device.HandedOff);
 
         Tap("btnPopupNameClose");
-        Assert.Equal("Anonymous", Prefs("ID").GetString("name", null));
-        Assert.StartsWith("Anonymous", Prefs("ID").GetString("uniqueID", ""));
+        Assert.Equal("Anonymous", App.Prefs("ID").GetString("name", null));
+        Assert.StartsWith("Anonymous", App.Prefs("ID").GetString("uniqueID", ""));
 
         Tap("imageSettings", "btnReturnInfoNameChange");
         Assert.True(Device.Type("tboxName", "Abcdefghijklmnopqrstuvwxyz0123"));
         Assert.True(Device.Done("tboxName"));
-        Assert.Equal("Abcdefghijklmnopqrstuvwxy", Prefs("ID").GetString("name", null));
+        Assert.Equal("Abcdefghijklmnopqrstuvwxy", App.Prefs("ID").GetString("name", null));
         Assert.Empty(Device.Errors);
     }
 
@@ -181,14 +180,14 @@ public class MainMenuTests
 
         Tap("toggleMusicOnOff");
         Assert.False(Device.Run(() => MainActivity.mediaBackgroundMusic.IsPlaying));
-        Assert.False(Prefs("Options").GetBoolean("MusicOn", true));
+        Assert.False(App.Prefs("Options").GetBoolean("MusicOn", true));
         Tap("toggleMusicOnOff");
         Assert.True(Device.Run(() => MainActivity.mediaBackgroundMusic.IsPlaying));
-        Assert.True(Prefs("Options").GetBoolean("MusicOn", false));
+        Assert.True(App.Prefs("Options").GetBoolean("MusicOn", false));
 
         Tap("toggleSoundOnOff", "toggleVibrationOnOff", "toggleMusicOnOff");
-        Assert.False(Prefs("Options").GetBoolean("SoundOn", true));
-        Assert.False(Prefs("Options").GetBoolean("VibrateOn", true));
+        Assert.False(App.Prefs("Options").GetBoolean("SoundOn", true));
+        Assert.False(App.Prefs("Options").GetBoolean("VibrateOn", true));
 
         App.Open();
         Assert.False(Device.Run(() => MainActivity.mediaBackgroundMusic.IsPlaying));
@@ -204,12 +203,12 @@ public class MainMenuTests
         Tap("imageSettings", "ResetData");
         Assert.Equal("Reset Scores", Title);
         Press("Cancel");
-        Assert.Equal(9, Prefs("Scores").GetInt("TopScoreVoyance", 0));
+        Assert.Equal(9, App.Prefs("Scores").GetInt("TopScoreVoyance", 0));
 
         Tap("ResetData");
         Press("Reset");
         Assert.Contains("Scores Reset", Device.Toasts);
-        Assert.Equal((0, 0, 50), (Prefs("Scores").GetInt("TopScoreVoyance", 0), Prefs("Scores").GetInt("TopScoreRemote", 0), Prefs("Scores").GetInt("TotalPointsVoyance", 0)));
+        Assert.Equal((0, 0, 50), (App.Prefs("Scores").GetInt("TopScoreVoyance", 0), App.Prefs("Scores").GetInt("TopScoreRemote", 0), App.Prefs("Scores").GetInt("TotalPointsVoyance", 0)));
 
         Device.Back();
         Tap("imageLeaderboard");
@@ -296,8 +295,8 @@ public class MainMenuTests
         Assert.StartsWith("TIMETURNER(2/5)", App.Text("tboxCharm1"));
         Assert.StartsWith("ABUNDANCE (2/5)", App.Text("tboxCharm3"));
         Assert.Equal("Intuition Points: 8,000", App.Text("tboxPoints"));
-        Assert.Equal((8000, 12000), (Prefs("Scores").GetInt("TotalPoints", 0), Prefs("Scores").GetInt("SpentPoints", 0)));
-        Assert.Equal((2, 1, 2), (Prefs("CharmStats").GetInt("TimeTurner", 0), Prefs("CharmStats").GetInt("5050", 0), Prefs("CharmStats").GetInt("Double", 0)));
+        Assert.Equal((8000, 12000), (App.Prefs("Scores").GetInt("TotalPoints", 0), App.Prefs("Scores").GetInt("SpentPoints", 0)));
+        Assert.Equal((2, 1, 2), (App.Prefs("CharmStats").GetInt("TimeTurner", 0), App.Prefs("CharmStats").GetInt("5050", 0), App.Prefs("CharmStats").GetInt("Double", 0)));
         Assert.Empty(Device.Errors);
     }
 
@@ -315,8 +314,8 @@ public class MainMenuTests
         Press("Get Bonus Points");
         Assert.True(Shown("layoutLeftIntro"));
         Assert.False(Shown("layoutLeftBonus"));
-        Assert.Equal(4000, Prefs("Scores").GetInt("TotalPoints", 0));
-        Assert.Equal(1, Prefs("CharmStats").GetInt("5050", 1));
+        Assert.Equal(4000, App.Prefs("Scores").GetInt("TotalPoints", 0));
+        Assert.Equal(1, App.Prefs("CharmStats").GetInt("5050", 1));
         Assert.Empty(Device.Errors);
     }
 
@@ -328,8 +327,8 @@ public class MainMenuTests
         Assert.Equal("Acquire Charms", Title);
         Assert.EndsWith("You will receive 0 Time-Turner Charms, 4 Guidance Charms and 4 Abundance Charms.", Device.Run(() => Device.ShowingDialog.Message));
         Press("Confirm");
-        Assert.Equal(10000, Prefs("Scores").GetInt("TotalPoints", 0));
-        Assert.Equal((5, 5, 5), (Prefs("CharmStats").GetInt("TimeTurner", 0), Prefs("CharmStats").GetInt("5050", 0), Prefs("CharmStats").GetInt("Double", 0)));
+        Assert.Equal(10000, App.Prefs("Scores").GetInt("TotalPoints", 0));
+        Assert.Equal((5, 5, 5), (App.Prefs("CharmStats").GetInt("TimeTurner", 0), App.Prefs("CharmStats").GetInt("5050", 0), App.Prefs("CharmStats").GetInt("Double", 0)));
         Assert.StartsWith("GUIDANCE (5/5)", App.Text("tboxCharm2"));
 
         Tap("btnCharmAll");
@@ -379,7 +378,7 @@ public class MainMenuTests
         Assert.Equal("market://details?id=com.examplestudio.psychicminigames", LastHandedOff);
         Assert.Equal("THANK YOU", Title);
         Press("Close");
-        Assert.True(Prefs("RatingStatus").GetBoolean("ProductRated", false));
+        Assert.True(App.Prefs("RatingStatus").GetBoolean("ProductRated", false));
 
         PlayAGame();
         App.Open();
@@ -396,7 +395,7 @@ public class MainMenuTests
         App.Open();
         Assert.Contains("Share the Love", Title);
         Press("Not now");
-        Assert.True(Prefs("RatingStatus").GetBoolean("Asked11", false));
+        Assert.True(App.Prefs("RatingStatus").GetBoolean("Asked11", false));
 
         PlayAGame();
         App.Open();
@@ -406,7 +405,7 @@ public class MainMenuTests
         App.Open();
         Assert.Contains("Share the Love", Title);
         Press("Not now");
-        Assert.True(Prefs("RatingStatus").GetBoolean("Asked20", false));
+        Assert.True(App.Prefs("RatingStatus").GetBoolean("Asked20", false));
         PlayAGame();
         App.Open();
         Assert.Null(Device.ShowingDialog);
@@ -418,8 +417,8 @@ public class MainMenuTests
     {
         Reopen(("DayStats", "LastGame", Day(1)), ("DayStats", "DaysInRow", 2));
         PlayAGame();
-        Assert.Equal(3, Prefs("DayStats").GetInt("DaysInRow", 0));
-        Assert.Equal(Day(0), Prefs("DayStats").GetString("LastGame", null));
+        Assert.Equal(3, App.Prefs("DayStats").GetInt("DaysInRow", 0));
+        Assert.Equal(Day(0), App.Prefs("DayStats").GetString("LastGame", null));
         Assert.Equal("1.3x", MultiplierAfterRelaunch());
         Assert.Empty(Device.Errors);
     }
@@ -429,19 +428,19 @@ public class MainMenuTests
     {
         Reopen(("DayStats", "LastGame", Day(3)), ("DayStats", "DaysInRow", 5));
         PlayAGame();
-        Assert.Equal(1, Prefs("DayStats").GetInt("DaysInRow", 0));
+        Assert.Equal(1, App.Prefs("DayStats").GetInt("DaysInRow", 0));
         PlayAGame();
-        Assert.Equal(1, Prefs("DayStats").GetInt("DaysInRow", 0));
+        Assert.Equal(1, App.Prefs("DayStats").GetInt("DaysInRow", 0));
         Assert.Equal("1.1x", MultiplierAfterRelaunch());
 
         Reopen(("DayStats", "LastGame", Day(1)), ("DayStats", "DaysInRow", 10));
         PlayAGame();
-        Assert.Equal(11, Prefs("DayStats").GetInt("DaysInRow", 0));
+        Assert.Equal(11, App.Prefs("DayStats").GetInt("DaysInRow", 0));
         Assert.Equal("2x", MultiplierAfterRelaunch());
 
         Reopen(("DayStats", "LastGame", Day(1)), ("DayStats", "DaysInRow", 6));
         PlayAGame();
-        Assert.True(Prefs("Challenges").GetBoolean("7Days", false));
+        Assert.True(App.Prefs("Challenges").GetBoolean("7Days", false));
         App.Open();
         Assert.True(Device.WaitFor(() => Shown("popupCHBox")));
         Assert.Equal(("'Play 7 days in a row'", "+500"), (App.Text("tboxPopCHChallenge"), App.Text("tboxPopCHPoints")));
@@ -462,8 +461,8 @@ public class MainMenuTests
             try { MainActivity.CheckChallenges(false, new DateTime(2026, 3, 15, 20, 0, 0)); }
             finally { CultureInfo.CurrentCulture = culture; }
         });
-        Assert.Equal(3, Prefs("DayStats").GetInt("DaysInRow", 0));
-        Assert.Equal("03/15/2026", Prefs("DayStats").GetString("LastGame", null));
+        Assert.Equal(3, App.Prefs("DayStats").GetInt("DaysInRow", 0));
+        Assert.Equal("03/15/2026", App.Prefs("DayStats").GetString("LastGame", null));
         Assert.Empty(Device.Errors);
     }
 }

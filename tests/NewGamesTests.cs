@@ -31,7 +31,7 @@ public class NewGamesTests
     {
         int intTotal = 50 + 50 * intScore + (intScore > intOdds ? (intScore - intOdds) * 100 : 0) + (intScore == intRounds ? 500 : 0);
         Assert.Equal(intTotal.ToString(), App.Text("textFinal"));
-        ISharedPreferences prefScores = Application.Context.GetSharedPreferences("Scores", FileCreationMode.Private);
+        ISharedPreferences prefScores = App.Prefs("Scores");
         Assert.Equal(intScore, prefScores.GetInt("TopScore" + strKey, 0));
         Assert.Equal(intTotal, prefScores.GetInt("TotalPoints" + strKey, 0));
         Assert.Equal("History: ~" + strHistory + intTotal, prefScores.GetString("PointsHistory", null));
@@ -54,7 +54,7 @@ public class NewGamesTests
         Assert.Equal("Leave Game", Device.ShowingDialog.Title);
         Device.Press("Exit");
         Assert.True(Device.WaitFor(() => Device.Current is MainActivity));
-        Assert.Equal(1, Application.Context.GetSharedPreferences("Scores", FileCreationMode.Private).GetInt("TotalGames", 0));
+        Assert.Equal(1, App.Prefs("Scores").GetInt("TotalGames", 0));
     }
 
     [Fact]
