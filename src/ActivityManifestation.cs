@@ -114,12 +114,12 @@ namespace Android_PsychicMiniGames
         private void Delegations()
         {
             ImageView imageBack = FindViewById<ImageView>(Resource.Id.image_Back);
-            ImageView imageHat = FindViewById<ImageView>(Resource.Id.image_hbSelect1);
-            ImageView imageTurban = FindViewById<ImageView>(Resource.Id.image_hbSelect2);
-            ImageView imageHijab = FindViewById<ImageView>(Resource.Id.image_hbSelect3);
-            ImageView imageCap = FindViewById<ImageView>(Resource.Id.image_hbSelect4);
-            ImageView imageFez = FindViewById<ImageView>(Resource.Id.image_hbSelect5);
-            ImageView imageSalwar = FindViewById<ImageView>(Resource.Id.image_hbSelect6);
+            ImageView imageHat = FindViewById<ImageView>(Resource.Id.image_hb1);
+            ImageView imageTurban = FindViewById<ImageView>(Resource.Id.image_hb2);
+            ImageView imageHijab = FindViewById<ImageView>(Resource.Id.image_hb3);
+            ImageView imageCap = FindViewById<ImageView>(Resource.Id.image_hb4);
+            ImageView imageFez = FindViewById<ImageView>(Resource.Id.image_hb5);
+            ImageView imageSalwar = FindViewById<ImageView>(Resource.Id.image_hb6);
             ImageView imageSparkle = FindViewById<ImageView>(Resource.Id.image_Sparkle);
             imageSparkle.Visibility = ViewStates.Invisible;
 
@@ -552,12 +552,12 @@ namespace Android_PsychicMiniGames
                     intSplitCard2 = rndChoice5050.Next(4, 7);
 
                     //Hack button disable
-                    ImageView imageHat = FindViewById<ImageView>(Resource.Id.image_hbSelect1);
-                    ImageView imageTurban = FindViewById<ImageView>(Resource.Id.image_hbSelect2);
-                    ImageView imageHijab = FindViewById<ImageView>(Resource.Id.image_hbSelect3);
-                    ImageView imageCap = FindViewById<ImageView>(Resource.Id.image_hbSelect4);
-                    ImageView imageFez = FindViewById<ImageView>(Resource.Id.image_hbSelect5);
-                    ImageView imageSalwar = FindViewById<ImageView>(Resource.Id.image_hbSelect6);
+                    ImageView imageHat = FindViewById<ImageView>(Resource.Id.image_hb1);
+                    ImageView imageTurban = FindViewById<ImageView>(Resource.Id.image_hb2);
+                    ImageView imageHijab = FindViewById<ImageView>(Resource.Id.image_hb3);
+                    ImageView imageCap = FindViewById<ImageView>(Resource.Id.image_hb4);
+                    ImageView imageFez = FindViewById<ImageView>(Resource.Id.image_hb5);
+                    ImageView imageSalwar = FindViewById<ImageView>(Resource.Id.image_hb6);
                     if (intSplitCard1 != 1) { imageHat.Enabled = false; imageHat.Alpha = 0.2f; }
                     if (intSplitCard1 != 2) { imageTurban.Enabled = false; imageTurban.Alpha = 0.2f; }
                     if (intSplitCard1 != 3) { imageHijab.Enabled = false; imageHijab.Alpha = 0.2f; }
@@ -641,12 +641,12 @@ namespace Android_PsychicMiniGames
                 intSplitCard2 = rndChoice5050.Next(4, 7);
 
                 //Hack button disable
-                ImageView imageHat = FindViewById<ImageView>(Resource.Id.image_hbSelect1);
-                ImageView imageTurban = FindViewById<ImageView>(Resource.Id.image_hbSelect2);
-                ImageView imageHijab = FindViewById<ImageView>(Resource.Id.image_hbSelect3);
-                ImageView imageCap = FindViewById<ImageView>(Resource.Id.image_hbSelect4);
-                ImageView imageFez = FindViewById<ImageView>(Resource.Id.image_hbSelect5);
-                ImageView imageSalwar = FindViewById<ImageView>(Resource.Id.image_hbSelect6);
+                ImageView imageHat = FindViewById<ImageView>(Resource.Id.image_hb1);
+                ImageView imageTurban = FindViewById<ImageView>(Resource.Id.image_hb2);
+                ImageView imageHijab = FindViewById<ImageView>(Resource.Id.image_hb3);
+                ImageView imageCap = FindViewById<ImageView>(Resource.Id.image_hb4);
+                ImageView imageFez = FindViewById<ImageView>(Resource.Id.image_hb5);
+                ImageView imageSalwar = FindViewById<ImageView>(Resource.Id.image_hb6);
                 if (intSplitCard1 != 1) { imageHat.Enabled = false; imageHat.Alpha = 0.2f; }
                 if (intSplitCard1 != 2) { imageTurban.Enabled = false; imageTurban.Alpha = 0.2f; }
                 if (intSplitCard1 != 3) { imageHijab.Enabled = false; imageHijab.Alpha = 0.2f; }
@@ -889,12 +889,12 @@ namespace Android_PsychicMiniGames
         /// </summary>
         private void FadeButtonsIn()
         {
-            ImageView imageHat = FindViewById<ImageView>(Resource.Id.image_hbSelect1);
-            ImageView imageTurban = FindViewById<ImageView>(Resource.Id.image_hbSelect2);
-            ImageView imageHijab = FindViewById<ImageView>(Resource.Id.image_hbSelect3);
-            ImageView imageCap = FindViewById<ImageView>(Resource.Id.image_hbSelect4);
-            ImageView imageFez = FindViewById<ImageView>(Resource.Id.image_hbSelect5);
-            ImageView imageSalwar = FindViewById<ImageView>(Resource.Id.image_hbSelect6);
+            ImageView imageHat = FindViewById<ImageView>(Resource.Id.image_hb1);
+            ImageView imageTurban = FindViewById<ImageView>(Resource.Id.image_hb2);
+            ImageView imageHijab = FindViewById<ImageView>(Resource.Id.image_hb3);
+            ImageView imageCap = FindViewById<ImageView>(Resource.Id.image_hb4);
+            ImageView imageFez = FindViewById<ImageView>(Resource.Id.image_hb5);
+            ImageView imageSalwar = FindViewById<ImageView>(Resource.Id.image_hb6);
             imageHat.Alpha = imageTurban.Alpha = imageHijab.Alpha = imageCap.Alpha = imageFez.Alpha = imageSalwar.Alpha = 1;
             imageHat.Enabled = imageTurban.Enabled = imageHijab.Enabled = imageCap.Enabled = imageFez.Enabled = imageSalwar.Enabled = true;
             this.ImageFadeIn(Resource.Id.image_hb1, 0);

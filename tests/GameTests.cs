@@ -238,7 +238,7 @@ public class GameTests
             Assert.True(RoundIs("textRounds", 1, 20));
             Assert.Equal("Score: 0", App.Text("textScore"));
             Assert.False(Shown("layout_ManifestationResultBoard"));
-            hits[game] = PlayPicks("textRounds", "textScore", "image_hbSelect", 6, "image_Target", Headwear, "layout_ManifestationResultBoard");
+            hits[game] = PlayPicks("textRounds", "textScore", "image_hb", 6, "image_Target", Headwear, "layout_ManifestationResultBoard");
             points[game] = Points(hits[game], 4, 20);
             Assert.Equal("FINAL SCORE:  " + hits[game], App.Text("textTotalScore"));
             Assert.Equal("1x", App.Text("textMulti"));
@@ -321,16 +321,16 @@ public class GameTests
     {
         Begin<ActivityManifestation>(5);
         Assert.True(Device.Tap("image_GuidanceCharm"));
-        var open = Open("image_hbSelect", 6);
+        var open = Open("image_hb", 6);
         Assert.Equal(2, open.Length);
         Assert.InRange(open[0].Last(), '1', '3');
         Assert.InRange(open[1].Last(), '4', '6');
-        Assert.False(Device.Tap(Enumerable.Range(1, 6).Select(i => "image_hbSelect" + i).First(id => !open.Contains(id))));
+        Assert.False(Device.Tap(Enumerable.Range(1, 6).Select(i => "image_hb" + i).First(id => !open.Contains(id))));
         Assert.True(Device.Tap(open[0]));
         Assert.Contains(Image("image_Target"), open.Select(id => Headwear[id.Last() - '1']));
         Assert.Equal(0, MainActivity.intCharms[1]);
         Assert.True(Device.WaitFor(() => RoundIs("textRounds", 2, 20) && Shown("image_hbSelect6"), Wait));
-        Assert.Equal(6, Open("image_hbSelect", 6).Length);
+        Assert.Equal(6, Open("image_hb", 6).Length);
         Assert.Empty(Device.Errors);
 
         Begin<ActivitySence>(2);
