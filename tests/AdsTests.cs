@@ -19,7 +19,7 @@ public class AdsTests
         Assert.True(Device.Tap("imageLeaderboard"));
         for (int i = 0; i < intNexts; i++) Assert.True(Device.Tap("imageNextGame"));
         Assert.True(Device.Tap("imageBonus"));
-        Assert.True(Device.WaitFor(() => Device.Current.GetType().Name == strActivity));
+        Assert.True(Device.WaitFor(() => Device.Current?.GetType().Name == strActivity));
         Device.Idle(200);
     }
 

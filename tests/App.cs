@@ -43,5 +43,9 @@ static class App
 
     public static int TotalPoints() => Prefs("Scores").GetInt("TotalPoints", 0);
 
+    public static void WaitForDialog(string strTitle, string strMessage = null) =>
+        Assert.True(Device.WaitFor(() => Device.ShowingDialog?.Title == strTitle && (strMessage == null || Device.ShowingDialog.Message == strMessage)),
+            "Expected dialog " + strTitle + "; screen:\n" + Device.Show());
+
     public static string Text(string strId) => Device.Run(() => ((TextView)Device.Find(strId)).Text);
 }

@@ -37,10 +37,6 @@ public class BillingTests
     static void SeedCharms(int intTimeTurner, int intGuidance, int intAbundance) =>
         App.Prefs("CharmStats").Edit().PutInt("TimeTurner", intTimeTurner).PutInt("5050", intGuidance).PutInt("Double", intAbundance).Commit();
 
-    static void WaitForDialog(string strTitle, string strMessage = null) =>
-        Assert.True(Device.WaitFor(() => Device.ShowingDialog?.Title == strTitle && (strMessage == null || Device.ShowingDialog.Message == strMessage)),
-            "Expected dialog " + strTitle + "; screen:\n" + Device.Show());
-
     static void WaitForToast(string strText, int intCount = 1) =>
         Assert.True(Device.WaitFor(() => { lock (Device.Toasts) return Device.Toasts.Count(t => t == strText) == intCount; }));
 
@@ -49,10 +45,10 @@ public class BillingTests
         Assert.True(Device.Tap(strButton));
         if (boolConfirmFirst)
         {
-            WaitForDialog("Acquire Charms");
+            App.WaitForDialog("Acquire Charms");
             Assert.True(Device.Press("Confirm"));
         }
-        WaitForDialog(strTitle, strMessage);
+        App.WaitForDialog(strTitle, strMessage);
         Assert.True(Device.Press("Close"));
     }
 
@@ -67,7 +63,7 @@ public class BillingTests
         Assert.True(Device.Tap("imageLeaderboard"));
         if (Device.ShowingDialog?.Title == "Device Offline") Assert.True(Device.Press("OK"));
         Assert.True(Device.Tap("imageBonus"));
-        Assert.True(Device.WaitFor(() => Device.Current.GetType().Name == "ActivityVoyance"));
+        Assert.True(Device.WaitFor(() => Device.Current?.GetType().Name == "ActivityVoyance"));
         Device.Idle(200);
     }
 
@@ -83,7 +79,7 @@ public class BillingTests
 
         StoreStandIn.AcceptPayments = true;
         Assert.True(Device.Tap("UpgradeAdFree"));
-        WaitForDialog("Upgrade Successful", new RiceRace.Billing().strRemoveAdsMessage);
+        App.WaitForDialog("Upgrade Successful", new RiceRace.Billing().strRemoveAdsMessage);
         var banner = Device.Run(() => ((ViewGroup)Device.Find("BannerLayout")).Children.OfType<AdView>().Single());
         Assert.Equal(ViewStates.Invisible, Device.Run(() => banner.Visibility));
         Assert.Equal("Donate", App.Text("UpgradeAdFree"));
@@ -173,21 +169,21 @@ public class BillingTests
         Assert.Equal(new[] { 4, 4, 5 }, SavedCharms());
 
         Assert.True(Device.Tap("btnBuyTimeTurnerCash"));
-        WaitForDialog("Acquire Charms", "You already have 4 out of 5 Time-Turner Charms, so will receive 1 more for this purchase. Would you like to proceed?");
+        App.WaitForDialog("Acquire Charms", "You already have 4 out of 5 Time-Turner Charms, so will receive 1 more for this purchase. Would you like to proceed?");
         Assert.True(Device.Press("Confirm"));
-        WaitForDialog("Success!");
+        App.WaitForDialog("Success!");
         Assert.True(Device.Press("Close"));
         Assert.True(Device.Tap("btnBuy5050Cash"));
-        WaitForDialog("Acquire Charms", "You already have 4 out of 5 Guidance Charms, so will receive 1 Charm for this purchase.");
+        App.WaitForDialog("Acquire Charms", "You already have 4 out of 5 Guidance Charms, so will receive 1 Charm for this purchase.");
         Assert.True(Device.Press("Confirm"));
-        WaitForDialog("Success!");
+        App.WaitForDialog("Success!");
         Assert.True(Device.Press("Close"));
         Assert.Equal(new[] { 5, 5, 5 }, SavedCharms());
 
         foreach (string strButton in new[] { "btnBuyTimeTurnerCash", "btnBuy5050Cash", "btnBuyDoubleCash" })
         {
             Assert.True(Device.Tap(strButton));
-            WaitForDialog("Maxed Out", "You already have the maximum of 5 of this Charm!");
+            App.WaitForDialog("Maxed Out", "You already have the maximum of 5 of this Charm!");
             Assert.True(Device.Press("Close"));
         }
         Assert.Equal(new[] { 5, 5, 5 }, SavedCharms());
@@ -200,7 +196,7 @@ public class BillingTests
         StartWith(() => SeedCharms(0, 0, 0));
         StartVoyance();
         Assert.True(Device.Tap("btnTime"));
-        WaitForDialog("Acquire Charm", "You are out of Time-Turner charms. Would you like to purchase one for $0.99?");
+        App.WaitForDialog("Acquire Charm", "You are out of Time-Turner charms. Would you like to purchase one for $0.99?");
         Assert.True(Device.Press("Confirm"));
         Device.Idle(300);
         Assert.Null(Device.ShowingDialog);
@@ -216,14 +212,14 @@ public class BillingTests
         StoreStandIn.AcceptPayments = true;
         StartVoyance();
         Assert.True(Device.Tap("btn5050"));
-        WaitForDialog("Acquire Charm", "You are out of Guidance charms. Would you like to purchase one for $0.99?");
+        App.WaitForDialog("Acquire Charm", "You are out of Guidance charms. Would you like to purchase one for $0.99?");
         Assert.True(Device.Press("Confirm"));
-        WaitForDialog("Success", "You have 1 Guidance Charm ready for use!");
+        App.WaitForDialog("Success", "You have 1 Guidance Charm ready for use!");
         Assert.True(Device.Press("Close"));
         Assert.True(Device.Tap("btnDoubleUp"));
-        WaitForDialog("Acquire Charm", "You are out of Abundance charms. Would you like to purchase one for $0.99?");
+        App.WaitForDialog("Acquire Charm", "You are out of Abundance charms. Would you like to purchase one for $0.99?");
         Assert.True(Device.Press("Confirm"));
-        WaitForDialog("Success", "You have 1 Abundance Charm ready for use!");
+        App.WaitForDialog("Success", "You have 1 Abundance Charm ready for use!");
         Assert.True(Device.Press("Close"));
         Assert.Equal(new[] { 0, 1, 1 }, SavedCharms());
         Assert.Empty(Device.Errors);
@@ -239,7 +235,7 @@ public class BillingTests
         foreach (string strButton in new[] { "btnPurchase10kPoints", "btnPurchase50kPoints", "btnPurchase100kPoints" })
         {
             Assert.True(Device.Tap(strButton));
-            WaitForDialog("Whoops!", "Internet connection is required!");
+            App.WaitForDialog("Whoops!", "Internet connection is required!");
             Assert.True(Device.Press("OK"));
         }
         Device.Back();
@@ -247,14 +243,14 @@ public class BillingTests
         foreach (string strButton in new[] { "btnBuyTimeTurnerCash", "btnBuy5050Cash", "btnBuyDoubleCash", "btnBuyAllCharmsCash" })
         {
             Assert.True(Device.Tap(strButton));
-            WaitForDialog("Internet Required");
+            App.WaitForDialog("Internet Required");
             Assert.True(Device.Press("Close"));
         }
         Device.Back();
         Device.Back();
         StartVoyance();
         Assert.True(Device.Tap("btnTime"));
-        WaitForDialog("Internet Required", "Please check your connection settings and try again.");
+        App.WaitForDialog("Internet Required", "Please check your connection settings and try again.");
         Assert.Empty(StoreStandIn.Owned);
         Assert.Equal(0, App.TotalPoints());
         Assert.Equal(new[] { 0, 0, 0 }, SavedCharms());

@@ -28,10 +28,6 @@ public class LeaderboardTests
 
     const string strCodes = "{\"codes\":{\"0\":[\"INSTA77\",\"INSTA777\"],\"1\":[\"RICE777\"]}}";
 
-    static void WaitForDialog(string strTitle, string strMessage = null) =>
-        Assert.True(Device.WaitFor(() => Device.ShowingDialog?.Title == strTitle && (strMessage == null || Device.ShowingDialog.Message == strMessage)),
-            "Expected dialog " + strTitle + "; screen:\n" + Device.Show());
-
     static void OpenBonusPoints()
     {
         Assert.True(Device.Tap("imageBonusMenu"));
@@ -41,10 +37,10 @@ public class LeaderboardTests
     static void SubmitCode(string strButton, string strTitle, string strCode, string strResult)
     {
         Assert.True(Device.Tap(strButton));
-        WaitForDialog(strTitle);
+        App.WaitForDialog(strTitle);
         Assert.True(Device.TypeInDialog(strCode));
         Assert.True(Device.Press("Submit Code"));
-        WaitForDialog(strResult == "Bonus applied succesfully!" ? "Congratulations!" : "Whoops!", strResult);
+        App.WaitForDialog(strResult == "Bonus applied succesfully!" ? "Congratulations!" : "Whoops!", strResult);
         Assert.True(Device.Press("OK"));
     }
 
@@ -53,9 +49,9 @@ public class LeaderboardTests
     static void Donate(string strButton, string strContactButton, string strHandle = null)
     {
         Assert.True(Device.Tap(strButton));
-        WaitForDialog("Donate Points");
+        App.WaitForDialog("Donate Points");
         Assert.True(Device.Press("Confirm"));
-        WaitForDialog("Thank you!");
+        App.WaitForDialog("Thank you!");
         if (strHandle != null) Assert.True(Device.TypeInDialog(strHandle));
         Assert.True(Device.Press(strContactButton));
         Device.Idle(100);
@@ -184,9 +180,9 @@ public class LeaderboardTests
         Assert.True(Device.Tap("imageBonusMenu"));
         Assert.True(Device.Tap("btnCharms"));
         Assert.True(Device.Tap("btnCharityFB"));
-        WaitForDialog("Donate Points", "Are you sure you would like to donate 200000 points to Foodbank?");
+        App.WaitForDialog("Donate Points", "Are you sure you would like to donate 200000 points to Foodbank?");
         Assert.True(Device.Press("Confirm"));
-        WaitForDialog("Insufficient Points");
+        App.WaitForDialog("Insufficient Points");
         Assert.True(Device.Press("Get Bonus Points"));
         Assert.Equal(ViewStates.Visible, Device.Run(() => Device.Find("layoutLeftIntro").Visibility));
         Assert.Empty(Redemptions());
@@ -200,9 +196,9 @@ public class LeaderboardTests
         Assert.Equal(6000, App.TotalPoints());
 
         Assert.True(Device.Tap("btnCharityCH"));
-        WaitForDialog("Donate Points", "Are you sure you would like to donate 150000 points to offset 100kg/220lbs of carbon?");
+        App.WaitForDialog("Donate Points", "Are you sure you would like to donate 150000 points to offset 100kg/220lbs of carbon?");
         Assert.True(Device.Press("Confirm"));
-        WaitForDialog("Insufficient Points");
+        App.WaitForDialog("Insufficient Points");
         Assert.Single(Redemptions());
         Assert.Empty(Device.Errors);
     }
@@ -220,7 +216,7 @@ public class LeaderboardTests
         Device.Back();
         Device.Back();
         Assert.True(Device.Tap("imageLeaderboard"));
-        WaitForDialog("Device Offline");
+        App.WaitForDialog("Device Offline");
         Device.Idle(200);
         Assert.Null(DatabaseStandIn.Root["leaderboard"]);
         Assert.Equal(0, App.TotalPoints());
@@ -230,7 +226,7 @@ public class LeaderboardTests
     static void SubmitCodeOffline(string strButton)
     {
         Assert.True(Device.Tap(strButton));
-        WaitForDialog("Whoops!", "Internet connection is required!");
+        App.WaitForDialog("Whoops!", "Internet connection is required!");
         Assert.True(Device.Press("OK"));
     }
 }
