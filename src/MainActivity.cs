@@ -78,9 +78,11 @@ namespace Android_PsychicMiniGames
                 // Removes Layout-Bar
                 RequestWindowFeature(WindowFeatures.NoTitle);
 
+                mediaBackgroundMusic?.Release();
                 mediaBackgroundMusic = MediaPlayer.Create(this, Resource.Raw.background); // Mediaplayer Instance for Background-Music
                 mediaBackgroundMusic.Looping = true;
 
+                _soundPool?.Release();
                 _soundPool = new SoundPool(10, Android.Media.Stream.Music, 0);
                 FXReward = _soundPool.Load(this, Resource.Raw.Reward, 1);
 
@@ -98,7 +100,7 @@ namespace Android_PsychicMiniGames
                 Task.Run(() =>
                 {
                     boolOnline = isInternetOn();
-                    LoadChallenges();
+                    RunOnUiThread(() => LoadChallenges());
                 }).ConfigureAwait(false);
 
                 LBInitial();
@@ -253,7 +255,7 @@ namespace Android_PsychicMiniGames
 
         void SmokeAnimation()
         {
-            Task.Run(() =>
+            RunOnUiThread(() =>
             {
                 var imageLogoSmoke = FindViewById<ImageView>(Resource.Id.imageLogoSmoke);
 
@@ -263,12 +265,12 @@ namespace Android_PsychicMiniGames
                 imageLogoSmoke.StartAnimation(myFadeInAnimation1);
                 myFadeInAnimation1.AnimationEnd += delegate { };
             }
-            ).ConfigureAwait(false);
+            );
         }
 
         void StarAnimation()
         {
-            Task.Run(() =>
+            RunOnUiThread(() =>
             {
                 var imageLogoStar = FindViewById<ImageView>(Resource.Id.imageLogoStar);
 
@@ -278,7 +280,7 @@ namespace Android_PsychicMiniGames
                 imageLogoStar.StartAnimation(myFadeInAnimation1);
                 myFadeInAnimation1.AnimationEnd += delegate { };
             }
-            ).ConfigureAwait(false);
+            );
         }
 
         void CentralLayoutOutAnim()
@@ -502,9 +504,9 @@ namespace Android_PsychicMiniGames
             if (boolCH_BTO == false)
             {
                 boolCH_BTO = true;
+                SaveChallenges();
+                UpdatePoints(50);
             }
-            SaveChallenges();
-            UpdatePoints(50);
         }
 
         static void Check7Days(int intDaysInARow)
@@ -531,8 +533,8 @@ namespace Android_PsychicMiniGames
             }
             catch { }
 
-            if (boolCH_50G == false) { if(intTotalGames == 50) { boolCH_50G = true; SaveChallenges(); UpdatePoints(50); } }
-            if (boolCH_100G == false) { if(intTotalGames == 100) { boolCH_100G = true; SaveChallenges(); UpdatePoints(100); } }
+            if (boolCH_50G == false) { if(intTotalGames >= 50) { boolCH_50G = true; SaveChallenges(); UpdatePoints(50); } }
+            if (boolCH_100G == false) { if(intTotalGames >= 100) { boolCH_100G = true; SaveChallenges(); UpdatePoints(100); } }
         }
 
         public void CheckRedemption(bool isCharitable)
@@ -1113,6 +1115,7 @@ namespace Android_PsychicMiniGames
             boolCH_100G = localifestyle.GetBoolean("100G", false);
             boolCH_RedeemFirst = localifestyle.GetBoolean("RedeemFirst", false);
             boolCH_RedeemCharity = localifestyle.GetBoolean("RedeemCharity", false);
+            CheckGameCount(); // Only once the flags are loaded, as it saves them all
             UpdateCBox(Resource.Id.cbox_CH_1, boolCH_FirstGame);
             UpdateCBox(Resource.Id.cbox_CH_3, boolCH_50G);
             UpdateCBox(Resource.Id.cbox_CH_2, boolCH_BTO);
@@ -1213,7 +1216,6 @@ namespace Android_PsychicMiniGames
             tboxPoints.Text = "Intuition Points: " + string.Format("{0:n0}", intPoints);
             intSpentPoints = ScoreStats.GetInt("SpentPoints", 0);
             intTotalGames = ScoreStats.GetInt("TotalGames", 0);
-            CheckGameCount();
             statsCognizance[0] = ScoreStats.GetInt("TopScoreCognizance", 0);
             statsCognizance[1] = ScoreStats.GetInt("TotalPointsCognizance", 0);
             statsSentience[0] = ScoreStats.GetInt("TopScoreSentience", 0);
@@ -1812,7 +1814,7 @@ namespace Android_PsychicMiniGames
             };
 
             var btnBonu = FindViewById<Button>(Resource.Id.imageBonusMenu);
-            btnBonu.Click += (object b, EventArgs d) =>
+            btnBonu.Click += async (object b, EventArgs d) =>
             {
                 if (boolButtonsEnabled)
                 {
@@ -1825,9 +1827,9 @@ namespace Android_PsychicMiniGames
                     try
                     {
                         string[] stringSeparators = new string[] { System.Environment.NewLine };
-                        WebClient client = new WebClient();
+                        using WebClient client = new WebClient();
                         string stringLocation = "http://status.studio.example/android_pmg_status.txt";
-                        string s = client.DownloadString(stringLocation);
+                        string s = await client.DownloadStringTaskAsync(stringLocation);
                         string[] strArr = s.Split(stringSeparators, StringSplitOptions.None);
 
                         if (strArr[0] == "0") { intStoreState = 0; }

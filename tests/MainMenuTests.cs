@@ -1,6 +1,10 @@
 using System;
 using System.Globalization;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
 using Android.Content;
 using Android.Host;
 using Android.Views;
@@ -248,12 +252,37 @@ public class MainMenuTests
     }
 
     [Fact]
-    public void BonusMenuShowsThePoints()
+    public void BonusMenuShowsThePointsWhileTheStoreStatusLoads()
     {
         Reopen(("Scores", "TotalPoints", 12345));
-        Tap("imageBonusMenu");
-        Assert.True(Shown("layoutLeftVerified"));
-        Assert.Equal("You have 12,345 Intuition Points.", App.Text("tboxRedeemPoint"));
+        // The status server answers through a proxy on this machine, three seconds late.
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        bool boolAnswered = false;
+        _ = Task.Run(async () =>
+        {
+            using var client = await listener.AcceptTcpClientAsync();
+            var stream = client.GetStream();
+            _ = await stream.ReadAsync(new byte[4096]);
+            await Task.Delay(3000);
+            boolAnswered = true;
+            await stream.WriteAsync(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 1\r\nConnection: close\r\n\r\n1"));
+        });
+        var proxy = WebRequest.DefaultWebProxy;
+        WebRequest.DefaultWebProxy = new WebProxy("localhost", ((IPEndPoint)listener.LocalEndpoint).Port);
+        try
+        {
+            Tap("imageBonusMenu");
+            Assert.False(boolAnswered);
+            Assert.True(Shown("layoutLeftVerified"));
+            Assert.Equal("You have 12,345 Intuition Points.", App.Text("tboxRedeemPoint"));
+            Assert.True(Device.WaitFor(() => MainActivity.intStoreState == 1));
+        }
+        finally
+        {
+            WebRequest.DefaultWebProxy = proxy;
+            listener.Stop();
+        }
         Assert.Empty(Device.Errors);
     }
 
@@ -276,6 +305,22 @@ public class MainMenuTests
         Assert.True(Shown("layoutLeftChallenges"));
         Assert.True(Checked("cbox_CH_1"));
         Assert.False(Checked("cbox_CH_2") || Checked("cbox_CH_7") || Checked("cbox_CH_3") || Checked("cbox_CH_5") || Checked("cbox_CH_6"));
+        Assert.Empty(Device.Errors);
+    }
+
+    [Fact]
+    public void BetterThanOddsPaysOnceAndAStartBeforeTheFlagsLoadKeepsTheChallengesMet()
+    {
+        App.Start();
+        PlayAGame(true);
+        PlayAGame(true);
+        Assert.Equal(100, App.TotalPoints());
+
+        // A fresh process knows no challenge until the menu loads them.
+        MainActivity.boolCH_50G = MainActivity.boolCH_RedeemFirst = false;
+        Reopen(("Scores", "TotalGames", 50), ("Challenges", "50G", true), ("Challenges", "RedeemFirst", true));
+        Assert.True(App.Prefs("Challenges").GetBoolean("RedeemFirst", false));
+        Assert.Equal(0, App.TotalPoints());
         Assert.Empty(Device.Errors);
     }
 

@@ -51,6 +51,7 @@ namespace Android.App
         public View FindViewById(int id) => ContentView?.FindViewById(id);
         public T FindViewById<T>(int id) where T : View => (T)FindViewById(id);
         public void Finish() => Device.Finish(this);
+        public void RunOnUiThread(Action action) { if (Looper.MainLooper.IsCurrent) action(); else Looper.MainLooper.Post(action); }
         public bool RequestWindowFeature(WindowFeatures featureId) => true;
         public void OverridePendingTransition(int enterAnim, int exitAnim) { }
     }

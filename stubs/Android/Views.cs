@@ -6,6 +6,7 @@ using System.Linq;
 using System.Xml.Linq;
 using Android.Content;
 using Android.Host;
+using Android.OS;
 using Android.Views.Animations;
 
 namespace Android.Views
@@ -18,9 +19,12 @@ namespace Android.Views
 
         public Context Context { get; }
         public int Id { get; set; }
-        public ViewStates Visibility { get; set; }
-        public float Alpha { get; set; } = 1;
-        public bool Enabled { get; set; } = true;
+        ViewStates visibility;
+        float alpha = 1;
+        bool enabled = true;
+        public ViewStates Visibility { get => visibility; set => visibility = OnMainThread(value); }
+        public float Alpha { get => alpha; set => alpha = OnMainThread(value); }
+        public bool Enabled { get => enabled; set => enabled = OnMainThread(value); }
         public ViewGroup Parent { get; internal set; }
         internal Animation Animation;
         public object WindowToken => this;
@@ -28,9 +32,14 @@ namespace Android.Views
 
         internal void PerformClick() => Click?.Invoke(this, EventArgs.Empty);
 
+        // As on Android, a view changed from any thread but the main one throws.
+        internal static T OnMainThread<T>(T value) => Looper.MainLooper.IsCurrent ? value
+            : throw new InvalidOperationException("Only the original thread that created a view hierarchy can touch its views.");
+
         // A view draws one animation: one started in its place is dropped and never ends.
         public void StartAnimation(Animation animation)
         {
+            OnMainThread(animation);
             if (Animation != animation) Animation?.Stop();
             Animation = animation;
             animation.Start(this);

@@ -21,7 +21,7 @@ namespace Android.Widget
             get => text;
             set
             {
-                text = value ?? "";
+                text = OnMainThread(value ?? "");
                 foreach (var filter in filters)
                     if (filter is InputFilterLengthFilter length && text.Length > length.Max) text = text.Substring(0, length.Max);
             }
@@ -60,7 +60,8 @@ namespace Android.Widget
     public class CompoundButton : Button
     {
         public CompoundButton(Context context) : base(context) { }
-        public bool Checked { get; set; }
+        bool isChecked;
+        public bool Checked { get => isChecked; set => isChecked = OnMainThread(value); }
     }
 
     public class CheckBox : CompoundButton
