@@ -54,13 +54,14 @@ namespace Android_PsychicMiniGames
                 FXHitMid = _soundPool.Load(this, Resource.Raw.hit_mid, 1);
                 FXHitHigh = _soundPool.Load(this, Resource.Raw.hit_high, 1);
                 FXReward = _soundPool.Load(this, Resource.Raw.fx_reward, 1);
+                // Load only starts loading; the entry sound plays once its sample is ready.
+                _soundPool.LoadComplete += (sender, e) => { if (e.SampleId == FXReward) PlaySound(FXReward, 1, 0); };
             }
             OverridePendingTransition(Resource.Animation.abc_fade_in, Resource.Animation.fadeout);
             Window.AddFlags(WindowManagerFlags.KeepScreenOn);
             SetContentView(intLayout);
             Delegations();
             FadeButtonsIn();
-            PlaySound(FXReward, 1, 0);
         }
         private void Delegations()
         {

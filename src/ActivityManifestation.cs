@@ -76,12 +76,15 @@ namespace Android_PsychicMiniGames
             // turned on later and the pool is missing.
             if (boolSoundOn == true)
             {
+                _soundPool?.Release();
                 _soundPool = new SoundPool(10, Stream.Music, 0);
                 FXHitLow = _soundPool.Load(this, Resource.Raw.hitlow, 1);
                 FXHitMid = _soundPool.Load(this, Resource.Raw.hitmid, 1);
                 FXHitHigh = _soundPool.Load(this, Resource.Raw.hithigh, 1);
                 FXReward = _soundPool.Load(this, Resource.Raw.reward, 1);
                 FXPowerup = _soundPool.Load(this, Resource.Raw.powerup, 1);
+                // Load only starts loading; the entry sound plays once its sample is ready.
+                _soundPool.LoadComplete += (sender, e) => { if (e.SampleId == FXReward) PlaySound(FXReward, 1, 0); };
             }
 
             // Animation for new screen to fade in
@@ -103,9 +106,6 @@ namespace Android_PsychicMiniGames
             // ShowInterstitial falls back to the result screen when it has not.
             CallInterstitial();
 
-            // SoundPool loads asynchronously, so this first effect may be silent if its sample is
-            // not ready yet.
-            PlaySound(FXReward, 1, 0);
             // The rewarded ad is requested up front, and its button stays hidden until the load
             // callback fires.
             CallRewarded();
@@ -362,9 +362,8 @@ namespace Android_PsychicMiniGames
                     else
                     {
                         await Task.Delay(500);
-                        // boolLastRoundWasSplit is left as it was, so a plain miss right after a
-                        // split miss still counts as a split for the Time-Turner.
                         boolLastRoundWasHit = false;
+                        boolLastRoundWasSplit = false;
                         ResetRounds();
                     }
                 }
@@ -570,7 +569,6 @@ namespace Android_PsychicMiniGames
                 //Remove a time turner charm and update
                 MainActivity.intCharms[0]--;
                 SaveCharms();
-                CheckCharmCount();
             }
         }
 
@@ -617,7 +615,7 @@ namespace Android_PsychicMiniGames
 
             }
 
-            else
+            else if (bool5050 == false) // One split a round; a Time-Turner may have restored it already
             {
                 //Remove FiftyFifty button functionalty, until next round
                 ImageView imageFiftyFifty = FindViewById<ImageView>(Resource.Id.image_GuidanceCharm);
@@ -658,7 +656,6 @@ namespace Android_PsychicMiniGames
                 //Remove a fiftyfifty charm and update
                 MainActivity.intCharms[1]--;
                 SaveCharms();
-                CheckCharmCount();
             }
         }
 
@@ -717,7 +714,6 @@ namespace Android_PsychicMiniGames
                 PlaySound(FXPowerup, 1, 0);
                 MainActivity.intCharms[2]--;
                 SaveCharms();
-                CheckCharmCount();
 
             }
         }
@@ -781,12 +777,9 @@ namespace Android_PsychicMiniGames
             this.FadeButtonsIn();
         }
 
-        /// <summary>
-        /// This runs through Task.Run, off the UI thread, to start a view animation.
-        /// </summary>
         private void StarAnimation()
         {
-            Task.Run(() =>
+            RunOnUiThread(() =>
             {
                 ImageView imageStars = FindViewById<ImageView>(Resource.Id.imageStars);
                 var rotate = AnimationUtils.LoadAnimation(this, Resource.Animation.anim_Rotate);
@@ -800,12 +793,12 @@ namespace Android_PsychicMiniGames
                 {
 
                 };
-            }).ConfigureAwait(false);
+            });
         }
 
         private void SmokeAnimation()
         {
-            Task.Run(() =>
+            RunOnUiThread(() =>
             {
                 ImageView imageSmoke = FindViewById<ImageView>(Resource.Id.image_RearSmoke);
                 var rotate = AnimationUtils.LoadAnimation(this, Resource.Animation.anim_Rotate2);
@@ -817,7 +810,7 @@ namespace Android_PsychicMiniGames
                 {
 
                 };
-            }).ConfigureAwait(false);
+            });
         }
 
         private void AnimationHit()

@@ -92,12 +92,15 @@ namespace Android_PsychicMiniGames
 			// the failure if sound is enabled later.
 			if (MainActivity.boolSoundOn == true)
 			{
+				_soundPool?.Release();
 				_soundPool = new SoundPool(10, Stream.Music, 0);
 				FXHitLow = _soundPool.Load(this, Resource.Raw.SoundHitLow, 1);
 				FXHitMid = _soundPool.Load(this, Resource.Raw.SoundHitMid, 1);
 				FXHitHigh = _soundPool.Load(this, Resource.Raw.SoundHitHigh, 1);
 				FXReward = _soundPool.Load(this, Resource.Raw.SoundReward, 1);
 				FXPowerup = _soundPool.Load(this, Resource.Raw.SoundPowerUp, 1);
+				// Load only starts loading; the entry sound plays once its sample is ready.
+				_soundPool.LoadComplete += (sender, e) => { if (e.SampleId == FXReward) PlaySound(FXReward, 1F, 0); };
 			}
 			OverridePendingTransition(Resource.Animation.fadein, Resource.Animation.rightslideout);
 
@@ -111,7 +114,6 @@ namespace Android_PsychicMiniGames
 			StarAnimation();
 			SetLocations();
 			AnimationFirstEntry();
-			PlaySound(FXReward, 1F, 0);
 			CallRewarded();
 
 		}
@@ -414,6 +416,10 @@ namespace Android_PsychicMiniGames
 					boolLastRoundWasSplit = true;
 					ImageFadeOut(Resource.Id.imageViewCrossoutRemote, 0);
 				}
+				else
+				{
+					boolLastRoundWasSplit = false;
+				}
 			}
 		}
 
@@ -492,6 +498,7 @@ namespace Android_PsychicMiniGames
 				imgLocation1.Alpha = 1F;
 				imgLocation2.Alpha = 1F;
 				imgLocation3.Alpha = 1F;
+				CheckCharmCount(); // Charms used last round come back
 
 				FadeInImage(Resource.Id.imgClueExclamationRemote, 0);
 
@@ -639,7 +646,6 @@ namespace Android_PsychicMiniGames
 					// does not refund it.
 					MainActivity.intCharms[0]--;
 					MainActivity.SaveCharms();
-					CheckCharmCount();
 				}
 			}
 		}
@@ -683,7 +689,7 @@ namespace Android_PsychicMiniGames
 					ShowPopup("Internet Required", "Please check your connection settings and try again.");
 				}
 			}
-			else
+			else if (bool5050 == false) // One split a round; a Time-Turner may have restored it already
 			{
 				ImageView btnDisablePower1 = FindViewById<ImageView>(Resource.Id.imgPower5050);
 				btnDisablePower1.Enabled = false;
@@ -720,7 +726,6 @@ namespace Android_PsychicMiniGames
 
 				MainActivity.intCharms[1]--;
 				MainActivity.SaveCharms();
-				CheckCharmCount();
 			}
 		}
 
@@ -773,14 +778,13 @@ namespace Android_PsychicMiniGames
 
 				MainActivity.intCharms[2]--;
 				MainActivity.SaveCharms();
-				CheckCharmCount();
 			}
 
 		}
 
 		/// <summary>
-		/// This re-enables all three power-up buttons, including any that a charm use just
-		/// disabled.
+		/// This re-enables all three power-up buttons; a charm used in a round stays disabled
+		/// until the next round calls it.
 		/// </summary>
 		private void CheckCharmCount()
 		{
@@ -836,9 +840,7 @@ namespace Android_PsychicMiniGames
 
 		private void SmokeAnimation()
 		{
-			// The animation setup is posted to a worker task, and no completion handling is
-			// attached.
-			Task.Run(() =>
+			RunOnUiThread(() =>
 			{
 				ImageView imageView = FindViewById<ImageView>(Resource.Id.imgSmokeRemote);
 				Animation animBlur = AnimationUtils.LoadAnimation(this, Resource.Animation.blurandslideout);
@@ -848,12 +850,12 @@ namespace Android_PsychicMiniGames
 				animBlur.AnimationEnd += delegate
 				{
 				};
-			}).ConfigureAwait(false);
+			});
 		}
 
 		private void StarAnimation()
 		{
-			Task.Run(() =>
+			RunOnUiThread(() =>
 			{
 				ImageView imgSpinner = FindViewById<ImageView>(Resource.Id.imgLargeStarSpinning);
 				Animation animBlur = AnimationUtils.LoadAnimation(this, Resource.Animation.rotateforever);
@@ -863,7 +865,7 @@ namespace Android_PsychicMiniGames
 				animBlur.AnimationEnd += delegate
 				{
 				};
-			}).ConfigureAwait(false);
+			});
 		}
 
 		private void ImageFadeIn(int view, int offset)

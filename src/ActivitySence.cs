@@ -77,12 +77,15 @@ namespace Android_PsychicMiniGames
             //Sound effects
             if (MainActivity.boolSoundOn)
             {
+                _soundPool?.Release();
                 _soundPool = new SoundPool(10, Android.Media.Stream.Music, 0);
                 FXHitLow = _soundPool.Load(this, Resource.Raw.fetched_bonus_low, 1);
                 FXHitMid = _soundPool.Load(this, Resource.Raw.fetched_bonus_medium, 1);
                 FXHitHigh = _soundPool.Load(this, Resource.Raw.fetched_bonus_high, 1);
                 FXReward = _soundPool.Load(this, Resource.Raw.fetched_bonus_reward, 1);
                 FXPowerup = _soundPool.Load(this, Resource.Raw.fetched_bonus_hint, 1);
+                // Load only starts loading; the entry sound plays once its sample is ready.
+                _soundPool.LoadComplete += (sender, e) => { if (e.SampleId == FXReward) PlaySound(FXReward, 1, 0); };
             }
 
             //Overriding animations for a smoother entry
@@ -103,7 +106,6 @@ namespace Android_PsychicMiniGames
             GalaxySpinAnimation();
             SparkleAnimation(true);
             AnimationFirstEntry();
-            PlaySound(FXReward, 1, 0);
             CallRewarded();
         }
 
@@ -428,11 +430,8 @@ namespace Android_PsychicMiniGames
                         }
                     }
                     // The charm is taken off only after the effect has been applied.
-                    // CheckCharmCount then re-enables all three charm buttons, including the one
-                    // just disabled.
                     MainActivity.intCharms[0]--;
                     MainActivity.SaveCharms();
-                    CheckCharmCount();
                 }
             }
         }
@@ -473,7 +472,7 @@ namespace Android_PsychicMiniGames
                     ShowPopup("Internet Required", "Please check your connection settings and try again.");
                 }
             }
-            else
+            else if (!bool5050) // One split a round; a Time-Turner may have restored it already
             {
                 ImageView btnFiftyFifty = FindViewById<ImageView>(Resource.Id.btnGuidance);
                 btnFiftyFifty.Enabled = false;
@@ -522,7 +521,6 @@ namespace Android_PsychicMiniGames
                 }
                 MainActivity.intCharms[1]--;
                 MainActivity.SaveCharms();
-                CheckCharmCount();
             }
         }
 
@@ -572,7 +570,6 @@ namespace Android_PsychicMiniGames
                 PlaySound(FXPowerup, 1, 0);
                 MainActivity.intCharms[2]--;
                 MainActivity.SaveCharms();
-                CheckCharmCount();
             }
         }
 
@@ -904,27 +901,25 @@ namespace Android_PsychicMiniGames
         //Smoke and orb background rotation animations
         private void SmokeAnimation()
         {
-            // Only the animation start is moved onto a background task. ConfigureAwait(false) has
-            // no effect because nothing awaits the task.
-            Task.Run(() =>
+            RunOnUiThread(() =>
             {
                 ImageView smokeBackground = FindViewById<ImageView>(Resource.Id.SenceSmokeBackground);
                 Android.Views.Animations.Animation mummyAn = AnimationUtils.LoadAnimation(this, Resource.Animation.rotate_clockwise_last_mummy);
                 mummyAn.RepeatMode = Android.Views.Animations.RepeatMode.Reverse;
                 mummyAn.RepeatCount = -1;
                 smokeBackground.StartAnimation(mummyAn);
-            }).ConfigureAwait(false);
+            });
         }
         private void StarAnimation()
         {
-            Task.Run(() =>
+            RunOnUiThread(() =>
             {
                 ImageView starOrb = FindViewById<ImageView>(Resource.Id.starOrb);
                 Android.Views.Animations.Animation StarAn = AnimationUtils.LoadAnimation(this, Resource.Animation.star_rotate_for_quiz);
                 StarAn.RepeatMode = Android.Views.Animations.RepeatMode.Reverse;
                 StarAn.RepeatCount = -1;
                 starOrb.StartAnimation(StarAn);
-            }).ConfigureAwait(false);
+            });
         }
         //Animation methods
         private void AnimationFirstEntry()
@@ -1009,6 +1004,7 @@ namespace Android_PsychicMiniGames
             ImageView Orb4 = FindViewById<ImageView>(Resource.Id.Orb4);
             Orb3.Enabled = Orb4.Enabled = Orb1.Enabled = Orb2.Enabled = true;
             Orb3.Alpha = Orb4.Alpha = Orb1.Alpha = Orb2.Alpha = 1f;
+            CheckCharmCount(); // Charms used last round come back
 
             LinearLayout leftButtonLayout = FindViewById<LinearLayout>(Resource.Id.leftButtonHolder);
             LinearLayout rightButtonLayout = FindViewById<LinearLayout>(Resource.Id.rightButtonHolder);

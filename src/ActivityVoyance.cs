@@ -101,12 +101,15 @@ namespace Android_PsychicMiniGames
             {
                 // The pool exists only when sound was on at creation. PlaySound and PlayHit check
                 // the setting again and swallow failures if it is missing.
+                _soundPool?.Release();
                 _soundPool = new SoundPool(10, Android.Media.Stream.Music, 0);
                 FXHitLow = _soundPool.Load(this, Resource.Raw.hit_low, 1);
                 FXHitMid = _soundPool.Load(this, Resource.Raw.hit_mid, 1);
                 FXHitHigh = _soundPool.Load(this, Resource.Raw.hit_high, 1);
                 FXReward = _soundPool.Load(this, Resource.Raw.fx_reward, 1);
                 FXPowerup = _soundPool.Load(this, Resource.Raw.fx_powerup, 1);
+                // Load only starts loading; the entry sound plays once its sample is ready.
+                _soundPool.LoadComplete += (sender, e) => { if (e.SampleId == FXReward) PlaySound(FXReward, 1, 0); };
             }
 
             OverridePendingTransition(Resource.Animation.abc_fade_in, Resource.Animation.fadeout);
@@ -119,7 +122,6 @@ namespace Android_PsychicMiniGames
             SmokeAnimation();
             AnimationFirstEntry();
             CallInterstitial();
-            PlaySound(FXReward, 1, 0);
             // The rewarded video loads now so it may be ready by the time the results show; its
             // bonus row stays hidden until it loads.
             CallRewarded();
@@ -384,9 +386,8 @@ namespace Android_PsychicMiniGames
                     else
                     {
                         await Task.Delay(500);
-                        // This branch leaves boolLastRoundWasSplit as it was; only split rounds
-                        // set it.
                         boolLastRoundWasHit = false;
+                        boolLastRoundWasSplit = false;
                         ResetRounds();
                     }
                 }
@@ -583,7 +584,6 @@ namespace Android_PsychicMiniGames
                 // once so leaving the game does not restore it.
                 MainActivity.intCharms[0] -= 1;
                 MainActivity.SaveCharms();
-                CheckCharmCount();
             }
         }
         /// <summary>
@@ -623,7 +623,7 @@ namespace Android_PsychicMiniGames
                     ShowPopup("Internet Required", "Please check your connection settings and try again.");
                 }
             }
-            else
+            else if (!bool5050) // One split a round; a Time-Turner may have restored it already
             {
                 ImageView btn5050 = FindViewById<ImageView>(Resource.Id.btn5050);
                 btn5050.Enabled = false;
@@ -669,7 +669,6 @@ namespace Android_PsychicMiniGames
                 }
                 MainActivity.intCharms[1] -= 1;
                 MainActivity.SaveCharms();
-                CheckCharmCount();
             }
         }
         /// <summary>
@@ -718,7 +717,6 @@ namespace Android_PsychicMiniGames
                 PlaySound(FXPowerup, 1, 0);
                 MainActivity.intCharms[2] -= 1;
                 MainActivity.SaveCharms();
-                CheckCharmCount();
             }
         }
         /// <summary>
@@ -781,7 +779,7 @@ namespace Android_PsychicMiniGames
         }
         private void StarAnimation()
         {
-            Task.Run(() =>
+            RunOnUiThread(() =>
             {
                 ImageView imgCenter = FindViewById<ImageView>(Resource.Id.imgCenterStars);
                 Animation fadeAnimation = AnimationUtils.LoadAnimation(this, Resource.Animation.star_twinkle);
@@ -793,11 +791,11 @@ namespace Android_PsychicMiniGames
 
                 };
 
-            }).ConfigureAwait(false);
+            });
         }
         private void SmokeAnimation()
         {
-            Task.Run(() =>
+            RunOnUiThread(() =>
             {
                 ImageView smoke = FindViewById<ImageView>(Resource.Id.imgSmokeSpin);
                 Animation smokeAnimation = AnimationUtils.LoadAnimation(this, Resource.Animation.smoke_rotate);
@@ -809,7 +807,7 @@ namespace Android_PsychicMiniGames
 
                 };
 
-            }).ConfigureAwait(false);
+            });
         }
         private void AnimationHit()
         {

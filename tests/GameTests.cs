@@ -135,7 +135,7 @@ public class GameTests
 
     static void AssertSecondGameSaved(string tag, string key, int[] hits, int[] points, int over)
     {
-        Assert.Equal(points.Sum() + 50 + hits.Count(h => h > over) * 50, Stat("TotalPoints"));
+        Assert.Equal(points.Sum() + 50 + (hits.Any(h => h > over) ? 50 : 0), Stat("TotalPoints"));
         Assert.Equal(hits.Max(), Stat("TopScore" + key));
         Assert.Equal(points.Sum(), Stat("TotalPoints" + key));
         Assert.Equal("History: ~" + tag + points[0] + "~" + tag + points[1], History());
@@ -288,6 +288,7 @@ public class GameTests
         {
             Assert.True(r < 20);
             Assert.True(Device.Tap("btn5050"));
+            Assert.False(Device.Tap("btn5050"));
             var open = Open("btnPower", 5);
             Assert.Equal(2, open.Length);
             Assert.True(Device.Tap(open[0]));
@@ -303,9 +304,13 @@ public class GameTests
             else if (!hit && refused)
             {
                 Assert.True(Device.Tap("btnTime"));
+                Assert.False(Device.Tap("btnTime"));
                 Assert.True(RoundIs("textRound", r, 20));
                 Assert.Equal(0, MainActivity.intCharms[0]);
                 Assert.Equal(0, Device.Run(() => App.Prefs("CharmStats").GetInt("TimeTurner", 1)));
+                int intGuidance = MainActivity.intCharms[1];
+                Assert.True(Device.Tap("btn5050"));
+                Assert.Equal(intGuidance, MainActivity.intCharms[1]);
                 open = Open("btnPower", 5);
                 Assert.Equal(2, open.Length);
                 Assert.True(Device.Tap(open[1]));
@@ -321,6 +326,7 @@ public class GameTests
     {
         Begin<ActivityManifestation>(5);
         Assert.True(Device.Tap("image_GuidanceCharm"));
+        Assert.False(Device.Tap("image_GuidanceCharm"));
         var open = Open("image_hb", 6);
         Assert.Equal(2, open.Length);
         Assert.InRange(open[0].Last(), '1', '3');
@@ -335,6 +341,7 @@ public class GameTests
 
         Begin<ActivitySence>(2);
         Assert.True(Device.Tap("btnGuidance"));
+        Assert.False(Device.Tap("btnGuidance"));
         open = Open("Orb", 4);
         Assert.Equal(2, open.Length);
         Assert.False(Device.Tap(Enumerable.Range(1, 4).Select(i => "Orb" + i).First(id => !open.Contains(id))));
@@ -344,6 +351,7 @@ public class GameTests
 
         Begin<ActivityRemote>(4);
         Assert.True(Device.Tap("imgPower5050"));
+        Assert.False(Device.Tap("imgPower5050"));
         Assert.True(Device.Tap("imgClueExclamationRemote"));
         open = Open("imageViewRemote", 3);
         Assert.Equal(2, open.Length);
@@ -351,6 +359,41 @@ public class GameTests
         TapLocation(1, open[0]);
         Assert.True(Device.WaitFor(() => RoundIs("tboxRemoteTitle", 2, 8), Wait));
         Assert.Equal(3, Open("imageViewRemote", 3).Length);
+        Assert.Empty(Device.Errors);
+    }
+
+    [Fact]
+    public void TimeTurnerAfterAPlainMissThatFollowsAGuidedMissGivesNoSplit()
+    {
+        Begin<ActivityRemote>(4, seed: () => App.Prefs("CharmStats").Edit().PutInt("5050", 50).PutInt("TimeTurner", 5).Commit());
+        bool boolGuidedMiss = false;
+        for (int r = 1, game = 1; ; r++)
+        {
+            if (r > 8)
+            {
+                Assert.True(++game < 8);
+                var screen = Device.Current;
+                Assert.True(Device.WaitFor(() => Shown("layoutRemoteMultLineMain"), Wait));
+                Assert.True(Device.Tap("btnStartOverRemote"));
+                Assert.True(Device.WaitFor(() => Device.Current is ActivityRemote && Device.Current != screen, Wait));
+                (r, boolGuidedMiss) = (1, false);
+            }
+            Assert.True(Device.WaitFor(() => RoundIs("tboxRemoteTitle", r, 8) && Shown("imgClueExclamationRemote"), Wait));
+            bool boolGuided = !boolGuidedMiss;
+            if (boolGuided) Assert.True(Device.Tap("imgPower5050"));
+            Assert.True(Device.Tap("imgClueExclamationRemote"));
+            bool hit = TapLocation(r, Open("imageViewRemote", 3)[0]);
+            if (!boolGuided && !hit && r < 8)
+            {
+                Assert.True(Device.WaitFor(() => RoundIs("tboxRemoteTitle", r + 1, 8) && Shown("imgClueExclamationRemote"), Wait));
+                Assert.True(Device.Tap("imgPowerTimeTurner"));
+                Assert.True(RoundIs("tboxRemoteTitle", r, 8));
+                Assert.True(Device.Tap("imgClueExclamationRemote"));
+                Assert.Equal(3, Open("imageViewRemote", 3).Length);
+                break;
+            }
+            boolGuidedMiss = boolGuided && !hit;
+        }
         Assert.Empty(Device.Errors);
     }
 

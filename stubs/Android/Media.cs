@@ -1,6 +1,8 @@
 // Stand-in for Mono.Android (Android.Media): players that keep their state and make no sound.
 using Android.Content;
 using Android.Host;
+using Android.OS;
+using System;
 using System.Collections.Generic;
 
 namespace Android.Media
@@ -9,7 +11,7 @@ namespace Android.Media
 
     public class MediaPlayer
     {
-        enum State { Prepared, Started, Paused, Stopped, Error }
+        enum State { Prepared, Started, Paused, Stopped, Error, Released }
         State state;
 
         public static MediaPlayer Create(Context context, int resid)
@@ -22,23 +24,38 @@ namespace Android.Media
         public bool IsPlaying => state == State.Started;
 
         // As on Android, a call in the wrong state does not throw but leaves the player in its error state.
-        public void Start() => state = state == State.Stopped || state == State.Error ? State.Error : State.Started;
-        public void Pause() => state = state == State.Started || state == State.Paused ? State.Paused : State.Error;
-        public void Stop() => state = state == State.Error ? State.Error : State.Stopped;
+        public void Start() => state = Usable() == State.Stopped || state == State.Error ? State.Error : State.Started;
+        public void Pause() => state = Usable() == State.Started || state == State.Paused ? State.Paused : State.Error;
+        public void Stop() => state = Usable() == State.Error ? State.Error : State.Stopped;
+        public void Release() => state = State.Released;
+
+        // A released player throws, as Android's IllegalStateException.
+        State Usable() => state == State.Released ? throw new InvalidOperationException("The player was released.") : state;
     }
 
     public class SoundPool
     {
+        int samples;
+        bool released;
+
         public SoundPool(int maxStreams, Stream streamType, int srcQuality) { }
 
         public List<int> Loaded { get; } = new List<int>();
         public List<int> Played { get; } = new List<int>();
+        public event EventHandler<LoadCompleteEventArgs> LoadComplete;
 
+        // As on Android, a sample loads in the background: it plays only after LoadComplete.
         public int Load(Context context, int resId, int priority)
         {
             AppResources.File(resId);
-            Loaded.Add(Loaded.Count + 1);
-            return Loaded.Count;
+            int sampleId = ++samples;
+            Looper.MainLooper.Post(() =>
+            {
+                if (released) return;
+                Loaded.Add(sampleId);
+                LoadComplete?.Invoke(this, new LoadCompleteEventArgs(sampleId, 0));
+            });
+            return sampleId;
         }
 
         public int Play(int soundId, float leftVolume, float rightVolume, int priority, int loop, float rate)
@@ -46,6 +63,20 @@ namespace Android.Media
             if (!Loaded.Contains(soundId)) return 0;
             Played.Add(soundId);
             return Played.Count;
+        }
+
+        // A released pool plays nothing.
+        public void Release()
+        {
+            released = true;
+            Loaded.Clear();
+        }
+
+        public class LoadCompleteEventArgs : EventArgs
+        {
+            public LoadCompleteEventArgs(int sampleId, int status) { SampleId = sampleId; Status = status; }
+            public int SampleId { get; }
+            public int Status { get; }
         }
     }
 }
