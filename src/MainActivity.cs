@@ -259,11 +259,11 @@ namespace Android_PsychicMiniGames
             {
                 var imageLogoSmoke = FindViewById<ImageView>(Resource.Id.imageLogoSmoke);
 
-                Android.Views.Animations.Animation myFadeInAnimation1 = Android.Views.Animations.AnimationUtils.LoadAnimation(this, Resource.Animation.SmokeFloat);
-                myFadeInAnimation1.RepeatMode = Android.Views.Animations.RepeatMode.Reverse;
-                myFadeInAnimation1.RepeatCount = -1;
-                imageLogoSmoke.StartAnimation(myFadeInAnimation1);
-                myFadeInAnimation1.AnimationEnd += delegate { };
+                Android.Views.Animations.Animation smokeAnimation = Android.Views.Animations.AnimationUtils.LoadAnimation(this, Resource.Animation.SmokeFloat);
+                smokeAnimation.RepeatMode = Android.Views.Animations.RepeatMode.Reverse;
+                smokeAnimation.RepeatCount = -1;
+                imageLogoSmoke.StartAnimation(smokeAnimation);
+                smokeAnimation.AnimationEnd += delegate { };
             }
             );
         }
@@ -274,11 +274,11 @@ namespace Android_PsychicMiniGames
             {
                 var imageLogoStar = FindViewById<ImageView>(Resource.Id.imageLogoStar);
 
-                Android.Views.Animations.Animation myFadeInAnimation1 = Android.Views.Animations.AnimationUtils.LoadAnimation(this, Resource.Animation.StarTwinkle);
-                myFadeInAnimation1.RepeatMode = Android.Views.Animations.RepeatMode.Reverse;
-                myFadeInAnimation1.RepeatCount = -1;
-                imageLogoStar.StartAnimation(myFadeInAnimation1);
-                myFadeInAnimation1.AnimationEnd += delegate { };
+                Android.Views.Animations.Animation starAnimation = Android.Views.Animations.AnimationUtils.LoadAnimation(this, Resource.Animation.StarTwinkle);
+                starAnimation.RepeatMode = Android.Views.Animations.RepeatMode.Reverse;
+                starAnimation.RepeatCount = -1;
+                imageLogoStar.StartAnimation(starAnimation);
+                starAnimation.AnimationEnd += delegate { };
             }
             );
         }
@@ -316,25 +316,25 @@ namespace Android_PsychicMiniGames
         {
             LinearLayout vIn = FindViewById<LinearLayout>(layout);
             vIn.Visibility = ViewStates.Visible;
-            Android.Views.Animations.Animation myFadeOutAnimation1 = Android.Views.Animations.AnimationUtils.LoadAnimation(this, Resource.Animation.fadeinleft);
-            vIn.StartAnimation(myFadeOutAnimation1);
+            Android.Views.Animations.Animation myFadeInAnimation1 = Android.Views.Animations.AnimationUtils.LoadAnimation(this, Resource.Animation.fadeinleft);
+            vIn.StartAnimation(myFadeInAnimation1);
         }
 
         void TextFadeInLeft(int layout, int delay)
         {
             TextView vIn = FindViewById<TextView>(layout);
             vIn.Visibility = ViewStates.Visible;
-            Android.Views.Animations.Animation myFadeOutAnimation1 = Android.Views.Animations.AnimationUtils.LoadAnimation(this, Resource.Animation.fadeinleft);
-            myFadeOutAnimation1.StartOffset = delay;
-            vIn.StartAnimation(myFadeOutAnimation1);
+            Android.Views.Animations.Animation myFadeInAnimation1 = Android.Views.Animations.AnimationUtils.LoadAnimation(this, Resource.Animation.fadeinleft);
+            myFadeInAnimation1.StartOffset = delay;
+            vIn.StartAnimation(myFadeInAnimation1);
         }
 
         void LayoutFadeInRight(int layout)
         {
-            LinearLayout vOut = FindViewById<LinearLayout>(layout);
-            vOut.Visibility = ViewStates.Visible;
+            LinearLayout vIn = FindViewById<LinearLayout>(layout);
+            vIn.Visibility = ViewStates.Visible;
             Android.Views.Animations.Animation myFadeInAnimation1 = Android.Views.Animations.AnimationUtils.LoadAnimation(this, Resource.Animation.fadeinright);
-            vOut.StartAnimation(myFadeInAnimation1);
+            vIn.StartAnimation(myFadeInAnimation1);
         }
 
         void LayoutFadeOutRight(int layout)
@@ -446,7 +446,7 @@ namespace Android_PsychicMiniGames
             {
                 if (e.ActionId == ImeAction.Done)
                 {
-                    SaveName(tex.Text.ToString());
+                    SaveName(tex.Text);
                     strName = tex.Text;
                     Popup.Visibility = ViewStates.Gone;
                     boolButtonsEnabled = true;
@@ -458,14 +458,14 @@ namespace Android_PsychicMiniGames
 
             btnClose.Click += delegate
             {
-                SaveName(tex.Text.ToString());
+                SaveName(tex.Text);
                 strName = tex.Text;
                 Popup.Visibility = ViewStates.Gone;
                 boolButtonsEnabled = true;
             };
 
-            ISharedPreferences ScoreStats = Android.App.Application.Context.GetSharedPreferences("Options", FileCreationMode.Private);
-            var prefsEditor = ScoreStats.Edit();
+            ISharedPreferences OptionStat = Android.App.Application.Context.GetSharedPreferences("Options", FileCreationMode.Private);
+            var prefsEditor = OptionStat.Edit();
             prefsEditor.PutBoolean("AskedNameInitial", true);
             prefsEditor.Commit();
         }
@@ -516,8 +516,8 @@ namespace Android_PsychicMiniGames
 
         void CheckGameCount()
         {
-            ISharedPreferences localifestyle = Android.App.Application.Context.GetSharedPreferences("Scores", FileCreationMode.Private);
-            string strPointsHistory = localifestyle.GetString("PointsHistory", null);
+            ISharedPreferences ScoreStats = Android.App.Application.Context.GetSharedPreferences("Scores", FileCreationMode.Private);
+            string strPointsHistory = ScoreStats.GetString("PointsHistory", null);
             try 
             { 
                 if (strPointsHistory != null)
@@ -783,9 +783,9 @@ namespace Android_PsychicMiniGames
                 int intOwedTT = 5 - intCharms[0];
                 int intOwedGD = 5 - intCharms[1];
                 int intOwedAB = 5 - intCharms[2];
-                string strOwedTT = intOwedTT.ToString() + " Time-Turner Charms, " + intOwedGD.ToString() + " Guidance Charms and " + intOwedAB.ToString() + " Abundance Charms.";
+                string strOwed = intOwedTT.ToString() + " Time-Turner Charms, " + intOwedGD.ToString() + " Guidance Charms and " + intOwedAB.ToString() + " Abundance Charms.";
                 builder.SetTitle("Acquire Charms");
-                builder.SetMessage("Exchange 50,000 points to top up all Charms? You will receive " + strOwedTT);
+                builder.SetMessage("Exchange 50,000 points to top up all Charms? You will receive " + strOwed);
                 builder.SetPositiveButton("Confirm", (senderAlert, args) => {
                     if (intPoints >= 50000)
                     {
@@ -936,9 +936,9 @@ namespace Android_PsychicMiniGames
                 int intOwedTT = 5 - intCharms[0];
                 int intOwedGD = 5 - intCharms[1];
                 int intOwedAB = 5 - intCharms[2];
-                string strOwedTT = intOwedTT.ToString() + " Time-Turner Charms, " + intOwedGD.ToString() + " Guidance Charms and " + intOwedAB.ToString() + " Abundance Charms.";
+                string strOwed = intOwedTT.ToString() + " Time-Turner Charms, " + intOwedGD.ToString() + " Guidance Charms and " + intOwedAB.ToString() + " Abundance Charms.";
                 builder.SetTitle("Acquire Charms");
-                builder.SetMessage("Fill up all Charms to the maximum? You will receive " + strOwedTT);
+                builder.SetMessage("Fill up all Charms to the maximum? You will receive " + strOwed);
                 builder.SetPositiveButton("Confirm", async (senderAlert, args) => {
                     bool blnResult = await PurchaseAllCharms();
                     if (blnResult == true)
@@ -1026,8 +1026,8 @@ namespace Android_PsychicMiniGames
 
         private void saveOptions()
         {
-            ISharedPreferences CharmStats = Android.App.Application.Context.GetSharedPreferences("Options", FileCreationMode.Private);
-            var prefsEditor = CharmStats.Edit();
+            ISharedPreferences OptionStat = Android.App.Application.Context.GetSharedPreferences("Options", FileCreationMode.Private);
+            var prefsEditor = OptionStat.Edit();
             prefsEditor.PutBoolean("MusicOn", boolMusicOn);
             prefsEditor.PutBoolean("SoundOn", boolSoundOn);
             prefsEditor.PutBoolean("VibrateOn", boolVibrationOn);
@@ -1052,8 +1052,8 @@ namespace Android_PsychicMiniGames
         public static void SaveChallengeBoxShown(string s)
         {
             string strS = "shown" + s;
-            ISharedPreferences ScoreStats = Android.App.Application.Context.GetSharedPreferences("Challenges", FileCreationMode.Private);
-            var prefsEditor = ScoreStats.Edit();
+            ISharedPreferences ChallengesPref = Android.App.Application.Context.GetSharedPreferences("Challenges", FileCreationMode.Private);
+            var prefsEditor = ChallengesPref.Edit();
             prefsEditor.PutBoolean(strS, true);
             prefsEditor.Commit();
         }
@@ -1061,8 +1061,8 @@ namespace Android_PsychicMiniGames
         public static bool LoadChallengeBoxShown(string s)
         {
             string strS = "shown" + s;
-            ISharedPreferences ScoreStats = Android.App.Application.Context.GetSharedPreferences("Challenges", FileCreationMode.Private);
-            return ScoreStats.GetBoolean(strS, false);
+            ISharedPreferences ChallengesPref = Android.App.Application.Context.GetSharedPreferences("Challenges", FileCreationMode.Private);
+            return ChallengesPref.GetBoolean(strS, false);
         }
 
         public static void SaveScoreBoxShown(int s)
@@ -1083,21 +1083,21 @@ namespace Android_PsychicMiniGames
 
         private static void SaveName(string input)
         {
-            ISharedPreferences localifestyle = Android.App.Application.Context.GetSharedPreferences("ID", FileCreationMode.Private);
-            var localifestylePrefsEditor1 = localifestyle.Edit();
+            ISharedPreferences IDPref = Android.App.Application.Context.GetSharedPreferences("ID", FileCreationMode.Private);
+            var prefsEditor = IDPref.Edit();
             if (input.Length > 0) { strName = input; }
             else { strName = "Anonymous"; }
             if (strName.Length > 25) { strName = strName.Substring(0, 25); }
             // Check input method for new lines
             if (strName.Contains("\n")) { strName = strName.Replace("\n", string.Empty); }
 
-            localifestylePrefsEditor1.PutString("name", strName);
+            prefsEditor.PutString("name", strName);
             if (strUsername.Length == 0)
             {
                 strUsername = (strName + DateTime.UtcNow.ToString("yyMMddhhmmss"));
-                localifestylePrefsEditor1.PutString("uniqueID", strUsername);
+                prefsEditor.PutString("uniqueID", strUsername);
             }
-            localifestylePrefsEditor1.Commit();
+            prefsEditor.Commit();
         }
 
         void AskName()
@@ -1107,14 +1107,14 @@ namespace Android_PsychicMiniGames
 
         void LoadChallenges()
         {
-            ISharedPreferences localifestyle = Android.App.Application.Context.GetSharedPreferences("Challenges", FileCreationMode.Private);
-            boolCH_FirstGame = localifestyle.GetBoolean("FirstGame", false);
-            boolCH_BTO = localifestyle.GetBoolean("BTO", false); 
-            boolCH_7Days = localifestyle.GetBoolean("7Days", false);
-            boolCH_50G = localifestyle.GetBoolean("50G", false);
-            boolCH_100G = localifestyle.GetBoolean("100G", false);
-            boolCH_RedeemFirst = localifestyle.GetBoolean("RedeemFirst", false);
-            boolCH_RedeemCharity = localifestyle.GetBoolean("RedeemCharity", false);
+            ISharedPreferences ChallengesPref = Android.App.Application.Context.GetSharedPreferences("Challenges", FileCreationMode.Private);
+            boolCH_FirstGame = ChallengesPref.GetBoolean("FirstGame", false);
+            boolCH_BTO = ChallengesPref.GetBoolean("BTO", false); 
+            boolCH_7Days = ChallengesPref.GetBoolean("7Days", false);
+            boolCH_50G = ChallengesPref.GetBoolean("50G", false);
+            boolCH_100G = ChallengesPref.GetBoolean("100G", false);
+            boolCH_RedeemFirst = ChallengesPref.GetBoolean("RedeemFirst", false);
+            boolCH_RedeemCharity = ChallengesPref.GetBoolean("RedeemCharity", false);
             CheckGameCount(); // Only once the flags are loaded, as it saves them all
             UpdateCBox(Resource.Id.cbox_CH_1, boolCH_FirstGame);
             UpdateCBox(Resource.Id.cbox_CH_3, boolCH_50G);
@@ -1141,9 +1141,9 @@ namespace Android_PsychicMiniGames
 
         void LoadBonuses()
         {
-            ISharedPreferences localifestyle = Android.App.Application.Context.GetSharedPreferences("Challenges", FileCreationMode.Private);
-            boolBO_RR = localifestyle.GetBoolean("BonusRR1000", false);
-            boolBO_Social = localifestyle.GetBoolean("BonusInsta", false);
+            ISharedPreferences ChallengesPref = Android.App.Application.Context.GetSharedPreferences("Challenges", FileCreationMode.Private);
+            boolBO_RR = ChallengesPref.GetBoolean("BonusRR1000", false);
+            boolBO_Social = ChallengesPref.GetBoolean("BonusInsta", false);
 
             var multiBox = FindViewById<TextView>(Resource.Id.tboxMultiplierValue);
             multiBox.Text = dblMultiplier.ToString() + "x";
@@ -1175,8 +1175,8 @@ namespace Android_PsychicMiniGames
 
         void SaveBonuses()
         {
-            ISharedPreferences CharmStats = Android.App.Application.Context.GetSharedPreferences("Challenges", FileCreationMode.Private);
-            var prefsEditor = CharmStats.Edit();
+            ISharedPreferences ChallengesPref = Android.App.Application.Context.GetSharedPreferences("Challenges", FileCreationMode.Private);
+            var prefsEditor = ChallengesPref.Edit();
             prefsEditor.PutBoolean("BonusRR1000", boolBO_RR);
             prefsEditor.PutBoolean("BonusInsta", boolBO_Social);
             prefsEditor.Commit();
@@ -1229,9 +1229,9 @@ namespace Android_PsychicMiniGames
             statsManifest[0] = ScoreStats.GetInt("TopScoreManifest", 0);
             statsManifest[1] = ScoreStats.GetInt("TotalPointsManifest", 0);
 
-            ISharedPreferences localifestyle = Android.App.Application.Context.GetSharedPreferences("ID", FileCreationMode.Private);
-            strName = localifestyle.GetString("name", "");
-            strUsername = localifestyle.GetString("uniqueID", "");
+            ISharedPreferences IDPref = Android.App.Application.Context.GetSharedPreferences("ID", FileCreationMode.Private);
+            strName = IDPref.GetString("name", "");
+            strUsername = IDPref.GetString("uniqueID", "");
 
             ISharedPreferences DaySts = Android.App.Application.Context.GetSharedPreferences("DayStats", FileCreationMode.Private);
             int intDaysInARow = DaySts.GetInt("DaysInRow", 0);
@@ -1364,22 +1364,22 @@ namespace Android_PsychicMiniGames
             try
             {
                 ISharedPreferences DaySts = Android.App.Application.Context.GetSharedPreferences("DayStats", FileCreationMode.Private);
-                int i = DaySts.GetInt("DaysInRow", 1);
+                int intDaysInARow = DaySts.GetInt("DaysInRow", 1);
                 string strLastGame = DaySts.GetString("LastGame", "");
-                if (strLastGame.Length < 6) { i = 1; } // No date/stat saved. Set to day 1.
+                if (strLastGame.Length < 6) { intDaysInARow = 1; } // No date/stat saved. Set to day 1.
                 else
                 {
-                    var b = (d - Convert.ToDateTime(strLastGame, System.Globalization.CultureInfo.InvariantCulture)).Days; // Calculate # date difference between dates.
-                    if (Convert.ToInt16(b) == 1) { i++; } // One day in a row. Increment day value.
-                    else if (b > 1) { i = 1; } // A day missed. Back to day 1.
+                    int intDaysApart = (d - Convert.ToDateTime(strLastGame, System.Globalization.CultureInfo.InvariantCulture)).Days; // Calculate # date difference between dates.
+                    if (intDaysApart == 1) { intDaysInARow++; } // One day in a row. Increment day value.
+                    else if (intDaysApart > 1) { intDaysInARow = 1; } // A day missed. Back to day 1.
                 }
 
                 var prefsEditor = DaySts.Edit();
-                prefsEditor.PutInt("DaysInRow", i);
+                prefsEditor.PutInt("DaysInRow", intDaysInARow);
                 prefsEditor.PutString("LastGame", d.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture));
                 prefsEditor.Commit();
 
-                Check7Days(i);
+                Check7Days(intDaysInARow);
             }
             catch { }
         }
@@ -1530,7 +1530,7 @@ namespace Android_PsychicMiniGames
                         _adView = null;
                     };
 
-                    var dpWidth = (int)Resources.Configuration.ScreenWidthDp;
+                    var dpWidth = Resources.Configuration.ScreenWidthDp;
 
                     if (!testModeAds)
                     {
@@ -1551,7 +1551,7 @@ namespace Android_PsychicMiniGames
                     _adView.AdListener = bannerListener;
                     var _builtRequest = MainPage.Ads.AdWrapper.CustomBuild(_adView);
 
-                    AdView view = (AdView)FindViewById(Resource.Id.BannerLayout);
+                    AdView view = FindViewById<AdView>(Resource.Id.BannerLayout);
                     view.AddView(_builtRequest);
                 }
                 catch { }
@@ -1696,15 +1696,15 @@ namespace Android_PsychicMiniGames
         private void Delegations()
         {
             var mainLayout = FindViewById<LinearLayout>(Resource.Id.layoutLeftInfo);
-            var charityLayout = FindViewById<LinearLayout>(Resource.Id.layoutLeftCharity);
-            var bonusChallengesLayout = FindViewById<LinearLayout>(Resource.Id.layoutLeftBonus);
+            var leaderboardLayout = FindViewById<LinearLayout>(Resource.Id.layoutLeftCharity);
+            var charmsLayout = FindViewById<LinearLayout>(Resource.Id.layoutLeftBonus);
             var bonusLayout = FindViewById<LinearLayout>(Resource.Id.layoutLeftIntro);
-            var instructionsLayout = FindViewById<LinearLayout>(Resource.Id.layoutLeftStats);
-            var leaderboardLayout = FindViewById<LinearLayout>(Resource.Id.layoutLeftVerified);
-            var settingsLayout = FindViewById<LinearLayout>(Resource.Id.layoutLeftPurchase);
+            var settingsLayout = FindViewById<LinearLayout>(Resource.Id.layoutLeftStats);
+            var bonusMenuLayout = FindViewById<LinearLayout>(Resource.Id.layoutLeftVerified);
+            var gameSelectionLayout = FindViewById<LinearLayout>(Resource.Id.layoutLeftPurchase);
             var challengesLayout = FindViewById<LinearLayout>(Resource.Id.layoutLeftChallenges);
             mainLayout.Visibility = ViewStates.Visible;
-            instructionsLayout.Visibility = bonusChallengesLayout.Visibility = bonusLayout.Visibility = settingsLayout.Visibility = leaderboardLayout.Visibility = ViewStates.Gone;
+            settingsLayout.Visibility = charmsLayout.Visibility = bonusLayout.Visibility = gameSelectionLayout.Visibility = bonusMenuLayout.Visibility = ViewStates.Gone;
 
             var btnLogo = FindViewById<ImageView>(Resource.Id.imageBackButton);
             btnLogo.Visibility = ViewStates.Gone;
@@ -1723,7 +1723,7 @@ namespace Android_PsychicMiniGames
             //Buttons, textboxes assigned
             var btnGameNext = FindViewById<ImageView>(Resource.Id.imageNextGame);
             var btnGamePrevious = FindViewById<ImageView>(Resource.Id.imagePreviousGame);
-            var btnBonus = FindViewById<ImageView>(Resource.Id.imageBonus);
+            var btnPlayGame = FindViewById<ImageView>(Resource.Id.imageBonus);
             btnGameNext.Click += (object b, EventArgs d) =>
             {
                 if (intGameSelection < 5) { intGameSelection++; updateGameChoice(false); }
@@ -1736,7 +1736,7 @@ namespace Android_PsychicMiniGames
                 if (intGameSelection == 0) { btnGamePrevious.Alpha = 0.5f; } else { btnGamePrevious.Alpha = btnGameNext.Alpha = 0.9f; }
             };
 
-            btnBonus.Click += (object b, EventArgs d) =>
+            btnPlayGame.Click += (object b, EventArgs d) =>
             {
                 LayoutFadeOutLeft(Resource.Id.layoutLeftPurchase);
                 ShowInterstitial();
@@ -1748,8 +1748,8 @@ namespace Android_PsychicMiniGames
                 OnBackPressed();
             };
 
-            var btnPlayLayout = FindViewById<Button>(Resource.Id.imageStartTheGame);
-            btnPlayLayout.Click += (object b, EventArgs d) =>
+            var btnLeaderboard = FindViewById<Button>(Resource.Id.imageStartTheGame);
+            btnLeaderboard.Click += (object b, EventArgs d) =>
             {
                 if (boolButtonsEnabled)
                 {
@@ -1766,8 +1766,8 @@ namespace Android_PsychicMiniGames
             var toggleVibration = FindViewById<ToggleButton>(Resource.Id.toggleVibrationOnOff);
             toggleVibration.Checked = boolVibrationOn;
 
-            var btnLeaderboard = FindViewById<Button>(Resource.Id.imageLeaderboard);
-            btnLeaderboard.Click += (object b, EventArgs d) =>
+            var btnPlay = FindViewById<Button>(Resource.Id.imageLeaderboard);
+            btnPlay.Click += (object b, EventArgs d) =>
             {
                 if (boolButtonsEnabled)
                 {
@@ -1813,8 +1813,8 @@ namespace Android_PsychicMiniGames
                 }
             };
 
-            var btnBonu = FindViewById<Button>(Resource.Id.imageBonusMenu);
-            btnBonu.Click += async (object b, EventArgs d) =>
+            var btnBonusMenu = FindViewById<Button>(Resource.Id.imageBonusMenu);
+            btnBonusMenu.Click += async (object b, EventArgs d) =>
             {
                 if (boolButtonsEnabled)
                 {
@@ -1881,8 +1881,8 @@ namespace Android_PsychicMiniGames
                 }
             };
 
-            var btnBon = FindViewById<Button>(Resource.Id.imageBonusLayout);
-            btnBon.Click += (object b, EventArgs d) =>
+            var btnChallenges = FindViewById<Button>(Resource.Id.imageBonusLayout);
+            btnChallenges.Click += (object b, EventArgs d) =>
             {
                 LoadChallenges();
                 LayoutFadeOutLeft(Resource.Id.layoutLeftVerified);
@@ -1910,8 +1910,8 @@ namespace Android_PsychicMiniGames
                 else { BonusPopupResult("Internet connection is required!", false); }
             };
 
-            var btnChallenges = FindViewById<Button>(Resource.Id.btnChallenges);
-            btnChallenges.Click += async (object b, EventArgs d) =>
+            var btnBonusPoints = FindViewById<Button>(Resource.Id.btnChallenges);
+            btnBonusPoints.Click += async (object b, EventArgs d) =>
             {
                 LoadBonuses();
                 LayoutFadeOutLeft(Resource.Id.layoutLeftVerified);
@@ -1926,8 +1926,8 @@ namespace Android_PsychicMiniGames
                 catch { btnPurchase100k.Text = "USD$9.99"; }
             };
 
-            var btnSocial = FindViewById<Button>(Resource.Id.SendFeedback);
-            btnSocial.Click += (object b, EventArgs d) =>
+            var btnSendFeedback = FindViewById<Button>(Resource.Id.SendFeedback);
+            btnSendFeedback.Click += (object b, EventArgs d) =>
             {
                 if (boolButtonsEnabled) { SendFeedback(); }
             };
@@ -2054,13 +2054,13 @@ namespace Android_PsychicMiniGames
                 PurchaseDoublePointsAsync();
             };
 
-            var btnCharmAll = FindViewById<Button>(Resource.Id.btnBuyAllCharmsCash);
-            btnCharmAll.Click += (object b, EventArgs d) =>
+            var btnBuyAllCharmsCash = FindViewById<Button>(Resource.Id.btnBuyAllCharmsCash);
+            btnBuyAllCharmsCash.Click += (object b, EventArgs d) =>
             {
                 PurchaseTopUpAllCharms();
             };
-            var btnCharmTT_IP = FindViewById<Button>(Resource.Id.btnCharmAll);
-            btnCharmTT_IP.Click += (object b, EventArgs d) =>
+            var btnCharmAll = FindViewById<Button>(Resource.Id.btnCharmAll);
+            btnCharmAll.Click += (object b, EventArgs d) =>
             {
                 RedeemTopUpAllCharms();
             };
@@ -2099,7 +2099,7 @@ namespace Android_PsychicMiniGames
                 btnBuy5050Cash.Text = "2 for " + strPrice;
                 btnBuyDoubleCash.Text = strPrice;
                 string strAllPrice = await rrb.PurchaseGetPrice("pmg_all_charms");
-                btnCharmAll.Text = strAllPrice;
+                btnBuyAllCharmsCash.Text = strAllPrice;
             };
 
             //Custom fonts
@@ -2165,12 +2165,12 @@ namespace Android_PsychicMiniGames
             if(boolButtonsEnabled)
             {
                 var mainLayout = FindViewById<LinearLayout>(Resource.Id.layoutLeftInfo);
-                var charityLayout = FindViewById<LinearLayout>(Resource.Id.layoutLeftCharity);
-                var bonusChallengesLayout = FindViewById<LinearLayout>(Resource.Id.layoutLeftBonus);
+                var leaderboardLayout = FindViewById<LinearLayout>(Resource.Id.layoutLeftCharity);
+                var charmsLayout = FindViewById<LinearLayout>(Resource.Id.layoutLeftBonus);
                 var bonusLayout = FindViewById<LinearLayout>(Resource.Id.layoutLeftIntro);
-                var instructionsLayout = FindViewById<LinearLayout>(Resource.Id.layoutLeftStats);
-                var leaderboardLayout = FindViewById<LinearLayout>(Resource.Id.layoutLeftVerified);
-                var settingsLayout = FindViewById<LinearLayout>(Resource.Id.layoutLeftPurchase);
+                var settingsLayout = FindViewById<LinearLayout>(Resource.Id.layoutLeftStats);
+                var bonusMenuLayout = FindViewById<LinearLayout>(Resource.Id.layoutLeftVerified);
+                var gameSelectionLayout = FindViewById<LinearLayout>(Resource.Id.layoutLeftPurchase);
                 var challengesLayout = FindViewById<LinearLayout>(Resource.Id.layoutLeftChallenges);
 
                 if (mainLayout.Visibility == ViewStates.Visible)
@@ -2181,13 +2181,13 @@ namespace Android_PsychicMiniGames
                     //Back exits app
                 }
 
-                if (leaderboardLayout.Visibility == ViewStates.Visible) { LayoutFadeOutRight(Resource.Id.layoutLeftVerified); CentralLayoutInAnim(); }
-                if (settingsLayout.Visibility == ViewStates.Visible) { LayoutFadeOutRight(Resource.Id.layoutLeftPurchase); CentralLayoutInAnim(); }
-                if (instructionsLayout.Visibility == ViewStates.Visible) { instructionsLayout.Visibility = ViewStates.Gone; CentralLayoutInAnim(); }
+                if (bonusMenuLayout.Visibility == ViewStates.Visible) { LayoutFadeOutRight(Resource.Id.layoutLeftVerified); CentralLayoutInAnim(); }
+                if (gameSelectionLayout.Visibility == ViewStates.Visible) { LayoutFadeOutRight(Resource.Id.layoutLeftPurchase); CentralLayoutInAnim(); }
+                if (settingsLayout.Visibility == ViewStates.Visible) { settingsLayout.Visibility = ViewStates.Gone; CentralLayoutInAnim(); }
                 if (bonusLayout.Visibility == ViewStates.Visible) { LayoutFadeOutRight(Resource.Id.layoutLeftIntro); LayoutFadeInRight(Resource.Id.layoutLeftVerified); }
-                if (bonusChallengesLayout.Visibility == ViewStates.Visible) { LayoutFadeOutRight(Resource.Id.layoutLeftBonus); LayoutFadeInRight(Resource.Id.layoutLeftVerified); }
+                if (charmsLayout.Visibility == ViewStates.Visible) { LayoutFadeOutRight(Resource.Id.layoutLeftBonus); LayoutFadeInRight(Resource.Id.layoutLeftVerified); }
                 if (challengesLayout.Visibility == ViewStates.Visible) { LayoutFadeOutRight(Resource.Id.layoutLeftChallenges); LayoutFadeInRight(Resource.Id.layoutLeftVerified); }
-                if (charityLayout.Visibility == ViewStates.Visible) { LayoutFadeOutRight(Resource.Id.layoutLeftCharity); CentralLayoutInAnim(); }
+                if (leaderboardLayout.Visibility == ViewStates.Visible) { LayoutFadeOutRight(Resource.Id.layoutLeftCharity); CentralLayoutInAnim(); }
             }
         }
 
