@@ -38,16 +38,16 @@ namespace Android_PsychicMiniGames
             base.OnCreate(savedInstanceState);
             RequestWindowFeature(WindowFeatures.NoTitle);
             // A replay keeps the player that is already playing.
-            if (!(MainActivity.boolRestarted))
+            if (!MainActivity.boolRestarted)
             {
                 MainActivity.mediaBackgroundMusic = MediaPlayer.Create(this, intMusic);
             }
             MainActivity.mediaBackgroundMusic.Looping = true;
-            if ((MainActivity.boolMusicOn) && (!(MainActivity.boolRestarted)))
+            if (MainActivity.boolMusicOn && !MainActivity.boolRestarted)
             {
                 MainActivity.mediaBackgroundMusic.Start();
             }
-            if ((MainActivity.boolSoundOn))
+            if (MainActivity.boolSoundOn)
             {
                 _soundPool = new SoundPool(10, Android.Media.Stream.Music, 0);
                 FXHitLow = _soundPool.Load(this, Resource.Raw.hit_low, 1);
@@ -108,7 +108,7 @@ namespace Android_PsychicMiniGames
         {
             try
             {
-                if ((MainActivity.boolSoundOn))
+                if (MainActivity.boolSoundOn)
                 {
                     _soundPool.Play(soundId, volume, volume, 1, loop, 1f);
                 }
@@ -204,7 +204,7 @@ namespace Android_PsychicMiniGames
             base.OnPause();
             try
             {
-                if ((MainActivity.boolMusicOn))
+                if (MainActivity.boolMusicOn)
                 {
                     MainActivity.mediaBackgroundMusic.Pause();
                 }
@@ -219,7 +219,7 @@ namespace Android_PsychicMiniGames
             base.OnResume();
             try
             {
-                if ((MainActivity.boolMusicOn))
+                if (MainActivity.boolMusicOn)
                 {
                     MainActivity.mediaBackgroundMusic.Start();
                 }
@@ -246,7 +246,7 @@ namespace Android_PsychicMiniGames
         // Stops the shared music so the menu can start its own.
         private void ExitToMainMenu()
         {
-            if ((MainActivity.boolMusicOn))
+            if (MainActivity.boolMusicOn)
             {
                 try
                 {

@@ -87,17 +87,17 @@ namespace Android_PsychicMiniGames
 
             RequestWindowFeature(WindowFeatures.NoTitle);
             //Remove title bar  
-            if (!(MainActivity.boolRestarted))
+            if (!MainActivity.boolRestarted)
             {
                 MainActivity.mediaBackgroundMusic = MediaPlayer.Create(this, Resource.Raw.space_sounds);
             }
             MainActivity.mediaBackgroundMusic.Looping = true;
-            if ((MainActivity.boolMusicOn) && (!(MainActivity.boolRestarted)))
+            if (MainActivity.boolMusicOn && !MainActivity.boolRestarted)
             {
                 MainActivity.mediaBackgroundMusic.Start();
             }
 
-            if ((MainActivity.boolSoundOn))
+            if (MainActivity.boolSoundOn)
             {
                 // The pool exists only when sound was on at creation. PlaySound and PlayHit check
                 // the setting again and swallow failures if it is missing.
@@ -228,12 +228,12 @@ namespace Android_PsychicMiniGames
             };
 
             //POWERUP INDICATORS HIDDEN
-            ImageView card1Highlight = FindViewById<ImageView>(Resource.Id.imgTimeReverse);
-            card1Highlight.Visibility = ViewStates.Invisible;
-            ImageView card2Highlight = FindViewById<ImageView>(Resource.Id.imgSplit);
-            card2Highlight.Visibility = ViewStates.Invisible;
-            ImageView card3Highlight = FindViewById<ImageView>(Resource.Id.imgDoubleUp);
-            card3Highlight.Visibility = ViewStates.Invisible;
+            ImageView imgTimeReverse = FindViewById<ImageView>(Resource.Id.imgTimeReverse);
+            imgTimeReverse.Visibility = ViewStates.Invisible;
+            ImageView imgSplit = FindViewById<ImageView>(Resource.Id.imgSplit);
+            imgSplit.Visibility = ViewStates.Invisible;
+            ImageView imgDoubleUp = FindViewById<ImageView>(Resource.Id.imgDoubleUp);
+            imgDoubleUp.Visibility = ViewStates.Invisible;
         }
         /// <summary>
         /// Does nothing when sound is off. Errors are swallowed so a missing pool or sound id
@@ -243,7 +243,7 @@ namespace Android_PsychicMiniGames
         {
             try
             {
-                if ((MainActivity.boolSoundOn))
+                if (MainActivity.boolSoundOn)
                 {
                     _soundPool.Play(soundId, volume, volume, 1, loop, 1f);
                 }
@@ -261,7 +261,7 @@ namespace Android_PsychicMiniGames
         {
             try
             {
-                if ((MainActivity.boolSoundOn))
+                if (MainActivity.boolSoundOn)
                 {
                     // Stays 0 only if no branch below matches, which cannot happen for values 1 to
                     // 3.
@@ -406,8 +406,8 @@ namespace Android_PsychicMiniGames
         {
             ImageFadeOut(Resource.Id.imgRoundAnswer, 500);
             await Task.Delay(500);
-            ImageView oil = FindViewById<ImageView>(Resource.Id.imgTimeReverse);
-            if (oil.Visibility == ViewStates.Visible)
+            ImageView imgTimeReverse = FindViewById<ImageView>(Resource.Id.imgTimeReverse);
+            if (imgTimeReverse.Visibility == ViewStates.Visible)
             {
                 ImageFadeOut(Resource.Id.imgTimeReverse, 500);
             }
@@ -417,8 +417,8 @@ namespace Android_PsychicMiniGames
             // round.
             if (intRounds < 21)
             {
-                TextView tvScore = FindViewById<TextView>(Resource.Id.textRound);
-                tvScore.Text = "Round " + intRounds.ToString() + " of 20";
+                TextView tvRound = FindViewById<TextView>(Resource.Id.textRound);
+                tvRound.Text = "Round " + intRounds.ToString() + " of 20";
                 FadeButtonsIn();
             }
             else
@@ -435,7 +435,7 @@ namespace Android_PsychicMiniGames
             base.OnPause();
             try
             {
-                if ((MainActivity.boolMusicOn))
+                if (MainActivity.boolMusicOn)
                 {
                     MainActivity.mediaBackgroundMusic.Pause();
                 }
@@ -450,7 +450,7 @@ namespace Android_PsychicMiniGames
             base.OnResume();
             try
             {
-                if ((MainActivity.boolMusicOn))
+                if (MainActivity.boolMusicOn)
                 {
                     MainActivity.mediaBackgroundMusic.Start();
                 }
@@ -464,14 +464,14 @@ namespace Android_PsychicMiniGames
         private void SetImage()
         {
             //CHOICE
-            ImageView imgNames = FindViewById<ImageView>(Resource.Id.imgRoundAnswer);
+            ImageView imgAnswer = FindViewById<ImageView>(Resource.Id.imgRoundAnswer);
             int RoundImg = 0;
             if (intAnswer == 1) { RoundImg = Resource.Drawable.leo; }
             if (intAnswer == 2) { RoundImg = Resource.Drawable.ursa; }
             if (intAnswer == 3) { RoundImg = Resource.Drawable.phenix; }
             if (intAnswer == 4) { RoundImg = Resource.Drawable.lupus; }
             if (intAnswer == 5) { RoundImg = Resource.Drawable.asver; }
-            imgNames.SetImageResource(RoundImg);
+            imgAnswer.SetImageResource(RoundImg);
         }
         private void ShowPopup(string title, string thingToDisplay)
         {
@@ -498,8 +498,7 @@ namespace Android_PsychicMiniGames
                     RiceRace.Billing Bill = new RiceRace.Billing();
                     // All three charms buy the same product id; only the slot in intCharms that
                     // gets incremented differs.
-                    string payload = await (Bill.PurchaseGetPrice("pmg_single_charm"));
-                    string strUpgrade = payload;
+                    string strUpgrade = await Bill.PurchaseGetPrice("pmg_single_charm");
 
                     AlertDialog.Builder alert = new AlertDialog.Builder(this, Resource.Style.MyDialogTheme);
                     alert.SetTitle("Acquire Charm");
@@ -526,7 +525,7 @@ namespace Android_PsychicMiniGames
                     ShowPopup("Internet Required", "Please check your connection settings and try again.");
                 }
             }
-            else if ((intRounds > 1) && (!boolLastRoundWasHit) && (!bool5050))
+            else if (intRounds > 1 && !boolLastRoundWasHit && !bool5050)
             {
                 PlaySound(FXPowerup, 1, 0);
                 ImageView btnTime = FindViewById<ImageView>(Resource.Id.btnTime);
@@ -554,27 +553,27 @@ namespace Android_PsychicMiniGames
                     ImageView btn5 = FindViewById<ImageView>(Resource.Id.btnPower5);
                     ImageFadeIn(Resource.Id.imgSplit, 0);
 
-                    if ((intSplitCard1 != 1))
+                    if (intSplitCard1 != 1)
                     {
                         btn1.Enabled = false;
                         btn1.Alpha = 0.2f;
                     }
-                    if ((intSplitCard1 != 2))
+                    if (intSplitCard1 != 2)
                     {
                         btn2.Enabled = false;
                         btn2.Alpha = 0.2f;
                     }
-                    if ((intSplitCard1 != 3))
+                    if (intSplitCard1 != 3)
                     {
                         btn3.Enabled = false;
                         btn3.Alpha = 0.2f;
                     }
-                    if ((intSplitCard2 != 4))
+                    if (intSplitCard2 != 4)
                     {
                         btn4.Enabled = false;
                         btn4.Alpha = 0.2f;
                     }
-                    if ((intSplitCard2 != 5))
+                    if (intSplitCard2 != 5)
                     {
                         btn5.Enabled = false;
                         btn5.Alpha = 0.2f;
@@ -597,8 +596,7 @@ namespace Android_PsychicMiniGames
                 if (MainActivity.boolOnline)
                 {
                     RiceRace.Billing Bill = new RiceRace.Billing();
-                    string payload = await Bill.PurchaseGetPrice("pmg_single_charm");
-                    string strUpgrade = payload;
+                    string strUpgrade = await Bill.PurchaseGetPrice("pmg_single_charm");
 
                     AlertDialog.Builder alert = new AlertDialog.Builder(this, Resource.Style.MyDialogTheme);
                     alert.SetTitle("Acquire Charm");
@@ -629,10 +627,10 @@ namespace Android_PsychicMiniGames
                 btn5050.Enabled = false;
                 PlaySound(FXPowerup, 1, 0);
                 bool5050 = true;
-                ImageView btn = FindViewById<ImageView>(Resource.Id.btnTime);
+                ImageView btnTime = FindViewById<ImageView>(Resource.Id.btnTime);
                 // While a split is pending the Time-Turner is refused by its own bool5050 check;
                 // the dimming only shows this.
-                btn.Alpha = 0.5f;//Grey time turner out as it can no longer be used
+                btnTime.Alpha = 0.5f;//Grey time turner out as it can no longer be used
                 ImageFadeIn(Resource.Id.imgSplit, 0);//Show split frame
                 System.Random rnd = new System.Random();
                 intSplitCard1 = rnd.Next(1, 4);
@@ -642,27 +640,27 @@ namespace Android_PsychicMiniGames
                 ImageView btn3 = FindViewById<ImageView>(Resource.Id.btnPower3);
                 ImageView btn4 = FindViewById<ImageView>(Resource.Id.btnPower4);
                 ImageView btn5 = FindViewById<ImageView>(Resource.Id.btnPower5);
-                if ((intSplitCard1 != 1))
+                if (intSplitCard1 != 1)
                 {
                     btn1.Enabled = false;
                     btn1.Alpha = 0.2f;
                 }
-                if ((intSplitCard1 != 2))
+                if (intSplitCard1 != 2)
                 {
                     btn2.Enabled = false;
                     btn2.Alpha = 0.2f;
                 }
-                if ((intSplitCard1 != 3))
+                if (intSplitCard1 != 3)
                 {
                     btn3.Enabled = false;
                     btn3.Alpha = 0.2f;
                 }
-                if ((intSplitCard2 != 4))
+                if (intSplitCard2 != 4)
                 {
                     btn4.Enabled = false;
                     btn4.Alpha = 0.2f;
                 }
-                if ((intSplitCard2 != 5))
+                if (intSplitCard2 != 5)
                 {
                     btn5.Enabled = false;
                     btn5.Alpha = 0.2f;
@@ -682,8 +680,7 @@ namespace Android_PsychicMiniGames
                 if (MainActivity.boolOnline)
                 {
                     RiceRace.Billing Bill = new RiceRace.Billing();
-                    string payload = await Bill.PurchaseGetPrice("pmg_single_charm");
-                    string strUpgrade = payload;
+                    string strUpgrade = await Bill.PurchaseGetPrice("pmg_single_charm");
 
                     AlertDialog.Builder alert = new AlertDialog.Builder(this, Resource.Style.MyDialogTheme);
                     alert.SetTitle("Acquire Charm");
@@ -755,7 +752,7 @@ namespace Android_PsychicMiniGames
         /// </summary>
         private void ExitToMainMenu()
         {
-            if ((MainActivity.boolMusicOn))
+            if (MainActivity.boolMusicOn)
             {
                 try
                 {
@@ -1028,7 +1025,7 @@ namespace Android_PsychicMiniGames
         /// </summary>
         private void CallRewarded() //Called from OnCreate()
         {
-            if (!(boolRewardGiven))
+            if (!boolRewardGiven)
             {
                 LinearLayout lloRewarded = FindViewById<LinearLayout>(Resource.Id.bonusLayout);
                 lloRewarded.Visibility = ViewStates.Gone;
@@ -1199,8 +1196,7 @@ namespace Android_PsychicMiniGames
         private static string PointsHistory()
         {
             ISharedPreferences pref = Android.App.Application.Context.GetSharedPreferences("Scores", FileCreationMode.Private);
-            string strHistory = pref.GetString("PointsHistory", "History: ");
-            return strHistory;
+            return pref.GetString("PointsHistory", "History: ");
         }
         /// <summary>
         /// Shows the error dialog and grants 100 points as soon as it appears, whichever button the
