@@ -104,8 +104,7 @@ namespace Android_PsychicMiniGames
 			}
 			OverridePendingTransition(Resource.Animation.fadein, Resource.Animation.rightslideout);
 
-			Window window = Window;
-			window.AddFlags(Android.Views.WindowManagerFlags.KeepScreenOn);
+			Window.AddFlags(Android.Views.WindowManagerFlags.KeepScreenOn);
 
 			SetContentView(Resource.Layout.ActivityRemote);
 			Delegations();
@@ -198,19 +197,19 @@ namespace Android_PsychicMiniGames
 			#endregion
 			#region Fonts
 			
-			Typeface vanilla = Android.Graphics.Typeface.CreateFromAsset(this.Assets, "ARJULIAN.TTF");
-			Typeface troika = Android.Graphics.Typeface.CreateFromAsset(this.Assets, "Cubano-Regular.otf");
+			Typeface fontAR = Android.Graphics.Typeface.CreateFromAsset(this.Assets, "ARJULIAN.TTF");
+			Typeface fontCubano = Android.Graphics.Typeface.CreateFromAsset(this.Assets, "Cubano-Regular.otf");
 
-			SetFont(troika, Resource.Id.tboxRemoteTitle);
-			SetFont(troika, Resource.Id.tboxRemoteScore);
+			SetFont(fontCubano, Resource.Id.tboxRemoteTitle);
+			SetFont(fontCubano, Resource.Id.tboxRemoteScore);
 
-			SetFont(troika, Resource.Id.tboxScore5);
-			SetFont(vanilla, Resource.Id.tboxRemoteHint);
-			SetFont(vanilla, Resource.Id.tboxRemoteHint2);
-			SetFont(troika, Resource.Id.tboxScoreCorrectText);
-			SetFont(troika, Resource.Id.tboxScoreMultPoints);
-			SetFont(troika, Resource.Id.tboxScoreFiveBonus);
-			SetFont(troika, Resource.Id.tboxRemoteTotalPoints);
+			SetFont(fontCubano, Resource.Id.tboxScore5);
+			SetFont(fontAR, Resource.Id.tboxRemoteHint);
+			SetFont(fontAR, Resource.Id.tboxRemoteHint2);
+			SetFont(fontCubano, Resource.Id.tboxScoreCorrectText);
+			SetFont(fontCubano, Resource.Id.tboxScoreMultPoints);
+			SetFont(fontCubano, Resource.Id.tboxScoreFiveBonus);
+			SetFont(fontCubano, Resource.Id.tboxRemoteTotalPoints);
 
 			#endregion
 			#region Powerups
@@ -380,9 +379,9 @@ namespace Android_PsychicMiniGames
 					SparkleAnimation(intAnswer);
 					Vibrate(500);
 					intScore = intScore + 1;
-					TextView edtScore = FindViewById<TextView>(Resource.Id.tboxRemoteScore);
+					TextView tboxScore = FindViewById<TextView>(Resource.Id.tboxRemoteScore);
 					PlayHit();
-					edtScore.Text = "Score: " + intScore.ToString();
+					tboxScore.Text = "Score: " + intScore.ToString();
 					boolLastRoundWasHit = true;
 				}
 				else
@@ -563,11 +562,9 @@ namespace Android_PsychicMiniGames
 					RiceRace.Billing billing = new RiceRace.Billing();
 					string strPrice = await billing.PurchaseGetPrice("pmg_single_charm");
 
-					string suffix = strPrice;
-
 					Android.App.AlertDialog.Builder alert = new AlertDialog.Builder(this, Resource.Style.AlertDialogTheme);
 					alert.SetTitle("Acquire Charm");
-					alert.SetMessage("You are out of Time-Turner charms. Would you like to purchase one for " + suffix + "?");
+					alert.SetMessage("You are out of Time-Turner charms. Would you like to purchase one for " + strPrice + "?");
 					alert.SetPositiveButton("Confirm", async (senderAlert, args) =>
 					{
 						// The same "pmg_single_charm" product is bought for every charm type.
@@ -602,9 +599,9 @@ namespace Android_PsychicMiniGames
 				if (intRounds > 1 && boolLastRoundWasHit == false && bool5050 == false)
 				{
 					PlaySound(FXPowerup, 1F, 0);
-					ImageView btnDisablePower1 = FindViewById<ImageView>(Resource.Id.imgPowerTimeTurner);
+					ImageView btnPowerUpTimeTurner = FindViewById<ImageView>(Resource.Id.imgPowerTimeTurner);
 					ImageFadeIn(Resource.Id.imageViewRemoteCluedOut, 0);
-					btnDisablePower1.Enabled = false;
+					btnPowerUpTimeTurner.Enabled = false;
 					// The round counter steps back, so the missed round is played again. intScore
 					// is untouched, because a miss never added to it.
 					intRounds--;
@@ -659,11 +656,9 @@ namespace Android_PsychicMiniGames
 					RiceRace.Billing billing = new RiceRace.Billing();
 					string strPrice = await billing.PurchaseGetPrice("pmg_single_charm");
 
-					string suffix = strPrice;
-
 					Android.App.AlertDialog.Builder alert = new AlertDialog.Builder(this, Resource.Style.AlertDialogTheme);
 					alert.SetTitle("Acquire Charm");
-					alert.SetMessage("You are out of Guidance charms. Would you like to purchase one for " + suffix + "?");
+					alert.SetMessage("You are out of Guidance charms. Would you like to purchase one for " + strPrice + "?");
 					alert.SetPositiveButton("Confirm", async (senderAlert, args) =>
 					{
 						bool itemPurchased = await billing.PurchaseItemAsync("pmg_single_charm", true);
@@ -691,8 +686,8 @@ namespace Android_PsychicMiniGames
 			}
 			else if (bool5050 == false) // One split a round; a Time-Turner may have restored it already
 			{
-				ImageView btnDisablePower1 = FindViewById<ImageView>(Resource.Id.imgPower5050);
-				btnDisablePower1.Enabled = false;
+				ImageView btnPowerUp5050 = FindViewById<ImageView>(Resource.Id.imgPower5050);
+				btnPowerUp5050.Enabled = false;
 				PlaySound(FXPowerup, 1F, 0);
 				bool5050 = true;
 				ImageView imgPowerTimeTurner = FindViewById<ImageView>(Resource.Id.imgPowerTimeTurner);
@@ -738,11 +733,9 @@ namespace Android_PsychicMiniGames
 					RiceRace.Billing billing = new RiceRace.Billing();
 					string strPrice = await billing.PurchaseGetPrice("pmg_single_charm");
 
-					string suffix = strPrice;
-
 					Android.App.AlertDialog.Builder alert = new AlertDialog.Builder(this, Resource.Style.AlertDialogTheme);
 					alert.SetTitle("Acquire Charm");
-					alert.SetMessage("You are out of Abundance charms. Would you like to purchase one for " + suffix + "?");
+					alert.SetMessage("You are out of Abundance charms. Would you like to purchase one for " + strPrice + "?");
 					alert.SetPositiveButton("Confirm", async (senderAlert, args) =>
 					{
 						bool itemPurchased = await billing.PurchaseItemAsync("pmg_single_charm", true);
@@ -770,8 +763,8 @@ namespace Android_PsychicMiniGames
 			}
 			else
 			{
-				ImageView btnDisablePower3 = FindViewById<ImageView>(Resource.Id.imgPowerDoubleUp);
-				btnDisablePower3.Enabled = false;
+				ImageView btnPowerUpDoubleUp = FindViewById<ImageView>(Resource.Id.imgPowerDoubleUp);
+				btnPowerUpDoubleUp.Enabled = false;
 				boolDoubleUp = true;
 				ImageFadeIn(Resource.Id.imageViewPowerUpDoubleUp, 0);
 				PlaySound(FXPowerup, 1F, 0);
@@ -871,53 +864,53 @@ namespace Android_PsychicMiniGames
 		private void ImageFadeIn(int view, int offset)
 		{
 			ImageView img = FindViewById<ImageView>(view);
-			AlphaAnimation canc = new AlphaAnimation(0F, 1F);
-			canc.Duration = 500;
-			canc.StartOffset = offset;
-			canc.FillAfter = true;
+			AlphaAnimation anim = new AlphaAnimation(0F, 1F);
+			anim.Duration = 500;
+			anim.StartOffset = offset;
+			anim.FillAfter = true;
 			img.Visibility = ViewStates.Visible;
-			img.StartAnimation(canc);
+			img.StartAnimation(anim);
 		}
 
 		private void ImageFadeOut(int input, int delay)
 		{
 			ImageView img = FindViewById<ImageView>(input);
-			Animation canc = AnimationUtils.LoadAnimation(this, Resource.Animation.rightslideout);
-			canc.StartOffset = delay;
+			Animation anim = AnimationUtils.LoadAnimation(this, Resource.Animation.rightslideout);
+			anim.StartOffset = delay;
 			img.Visibility = ViewStates.Invisible;
-			img.StartAnimation(canc);
+			img.StartAnimation(anim);
 		}
 
 		private void FadeOutLayout(int view, int offset)
 		{
 			LinearLayout layout = FindViewById<LinearLayout>(view);
-			Animation canc = AnimationUtils.LoadAnimation(this, Resource.Animation.rightslideout);
-			canc.StartOffset = offset;
-			canc.FillAfter = true;
+			Animation anim = AnimationUtils.LoadAnimation(this, Resource.Animation.rightslideout);
+			anim.StartOffset = offset;
+			anim.FillAfter = true;
 			layout.Visibility = ViewStates.Invisible;
-			layout.StartAnimation(canc);
+			layout.StartAnimation(anim);
 		}
 
 		private void SlideOutLayout(int view, int offset)
 		{
 			LinearLayout layout = FindViewById<LinearLayout>(view);
-			Animation canc = AnimationUtils.LoadAnimation(this, Resource.Animation.leftslideout);
-			canc.StartOffset = offset;
-			canc.FillAfter = true;
+			Animation anim = AnimationUtils.LoadAnimation(this, Resource.Animation.leftslideout);
+			anim.StartOffset = offset;
+			anim.FillAfter = true;
 			layout.Visibility = ViewStates.Gone;
-			layout.StartAnimation(canc);
+			layout.StartAnimation(anim);
 		}
 
 		private void SlideInImage(int view, int offset, bool enableButtons)
 		{
 			ImageView img = FindViewById<ImageView>(view);
-			Animation canc = AnimationUtils.LoadAnimation(this, Resource.Animation.leftslidein);
-			canc.StartOffset = offset;
-			canc.FillAfter = true;
-			img.StartAnimation(canc);
+			Animation anim = AnimationUtils.LoadAnimation(this, Resource.Animation.leftslidein);
+			anim.StartOffset = offset;
+			anim.FillAfter = true;
+			img.StartAnimation(anim);
 			// Only the last of the three staggered slide-ins re-enables input, so taps wait for
 			// all the images.
-			canc.AnimationEnd += delegate
+			anim.AnimationEnd += delegate
 			{
 				if (enableButtons == true)
 				{
@@ -929,12 +922,12 @@ namespace Android_PsychicMiniGames
 		private void FadeInLayout(int view, int offset)
 		{
 			LinearLayout layout = FindViewById<LinearLayout>(view);
-			Animation canc = AnimationUtils.LoadAnimation(this, Resource.Animation.fadein);
-			canc.StartTime = offset;
-			canc.FillAfter = true;
+			Animation anim = AnimationUtils.LoadAnimation(this, Resource.Animation.fadein);
+			anim.StartTime = offset;
+			anim.FillAfter = true;
 			layout.Visibility = ViewStates.Visible;
-			layout.StartAnimation(canc);
-			canc.AnimationEnd += delegate
+			layout.StartAnimation(anim);
+			anim.AnimationEnd += delegate
 			{
 				boolButtonsEnabled = true;
 			};
@@ -943,25 +936,25 @@ namespace Android_PsychicMiniGames
 		private void FadeOutImage(int view, int offset)
 		{
 			ImageView img = FindViewById<ImageView>(view);
-			AlphaAnimation canc = new AlphaAnimation(1F, 0F);
-			canc.Duration = 500;
-			canc.StartOffset = offset;
-			canc.FillAfter = true;
+			AlphaAnimation anim = new AlphaAnimation(1F, 0F);
+			anim.Duration = 500;
+			anim.StartOffset = offset;
+			anim.FillAfter = true;
 			img.Visibility = ViewStates.Gone;
-			img.StartAnimation(canc);
+			img.StartAnimation(anim);
 		}
 
 		private void FadeInImage(int view, int offset)
 		{
 			ImageView img = FindViewById<ImageView>(view);
-			AlphaAnimation canc = new AlphaAnimation(0F, 1F);
-			canc.Duration = 500;
-			canc.StartTime = offset;
-			canc.FillAfter = true;
+			AlphaAnimation anim = new AlphaAnimation(0F, 1F);
+			anim.Duration = 500;
+			anim.StartTime = offset;
+			anim.FillAfter = true;
 			img.Visibility = ViewStates.Visible;
-			img.StartAnimation(canc);
+			img.StartAnimation(anim);
 			// The clue icon's fade-in completing also unlocks input.
-			canc.AnimationEnd += delegate
+			anim.AnimationEnd += delegate
 			{
 				boolButtonsEnabled = true;
 			};
@@ -985,9 +978,9 @@ namespace Android_PsychicMiniGames
 
 			ImageView GlowSpin = FindViewById<ImageView>(img);
 			GlowSpin.Visibility = ViewStates.Visible;
-			Animation canc = AnimationUtils.LoadAnimation(this, Resource.Animation.spinglow);
-			GlowSpin.StartAnimation(canc);
-			canc.AnimationEnd += delegate
+			Animation anim = AnimationUtils.LoadAnimation(this, Resource.Animation.spinglow);
+			GlowSpin.StartAnimation(anim);
+			anim.AnimationEnd += delegate
 			{
 				LinearLayout msgCorrect = FindViewById<LinearLayout>(Resource.Id.layoutCorrect);
 				msgCorrect.Visibility = ViewStates.Gone;
@@ -1021,10 +1014,10 @@ namespace Android_PsychicMiniGames
 
 			ImageView Sparkle = FindViewById<ImageView>(imgSparkle);
 
-			Animation canc = AnimationUtils.LoadAnimation(this, Resource.Animation.scaleup);
+			Animation anim = AnimationUtils.LoadAnimation(this, Resource.Animation.scaleup);
 			Sparkle.Visibility = ViewStates.Visible;
-			Sparkle.StartAnimation(canc);
-			canc.AnimationEnd += delegate
+			Sparkle.StartAnimation(anim);
+			anim.AnimationEnd += delegate
 			{
 				Sparkle.Visibility = ViewStates.Invisible;
 			};
@@ -1033,9 +1026,9 @@ namespace Android_PsychicMiniGames
 		private void AttentionAnimation(int img)
 		{
 			ImageView img1 = FindViewById<ImageView>(img);
-			Animation canc = AnimationUtils.LoadAnimation(this, Resource.Animation.buttonfail);
-			img1.StartAnimation(canc);
-			canc.AnimationEnd += delegate
+			Animation anim = AnimationUtils.LoadAnimation(this, Resource.Animation.buttonfail);
+			img1.StartAnimation(anim);
+			anim.AnimationEnd += delegate
 			{
 				ResetRounds();
 			};
@@ -1044,14 +1037,14 @@ namespace Android_PsychicMiniGames
 		private void FadeInResult()
 		{
 			ImageView imgCheckList = FindViewById<ImageView>(Resource.Id.imageViewRemoteChecklist);
-			Animation canc = AnimationUtils.LoadAnimation(this, Resource.Animation.fadein);
-			canc.Duration = 3000;
+			Animation anim = AnimationUtils.LoadAnimation(this, Resource.Animation.fadein);
+			anim.Duration = 3000;
 			LinearLayout lyt = FindViewById<LinearLayout>(Resource.Id.layoutRemoteMultiLine2);
 			LinearLayout lyt2 = FindViewById<LinearLayout>(Resource.Id.layoutRemoteMultiLine3);
-			Animation canc2 = AnimationUtils.LoadAnimation(this, Resource.Animation.fadein);
-			imgCheckList.StartAnimation(canc);
-			lyt.StartAnimation(canc2);
-			lyt2.StartAnimation(canc2);
+			Animation anim2 = AnimationUtils.LoadAnimation(this, Resource.Animation.fadein);
+			imgCheckList.StartAnimation(anim);
+			lyt.StartAnimation(anim2);
+			lyt2.StartAnimation(anim2);
 		}
 		#endregion
 
@@ -1060,7 +1053,7 @@ namespace Android_PsychicMiniGames
 		{
 			// The interstitial is loaded once per activity. Start Over nulls it before recreating
 			// the activity.
-			if ((_adInterstitial != null))
+			if (_adInterstitial != null)
 			{
 				return;
 			}
@@ -1092,7 +1085,7 @@ namespace Android_PsychicMiniGames
 			{
 				try
 				{
-					if ((this._adInterstitial != null))
+					if (this._adInterstitial != null)
 					{
 						FSCallback fsc = new FSCallback();
 						_adInterstitial.FullScreenContentCallback = fsc;
@@ -1192,7 +1185,7 @@ namespace Android_PsychicMiniGames
 		{
 			try
 			{
-				if ((_rewardedAd != null))
+				if (_rewardedAd != null)
 				{
 					RewardedVideoRewardListener rewardListener = new RewardedVideoRewardListener();
 					rewardListener.OnRewarded += () =>
@@ -1252,21 +1245,21 @@ namespace Android_PsychicMiniGames
 			TextView tboxMultiplier = FindViewById<TextView>(Resource.Id.tboxScoreMultplier);
 			TextView tboxPointsTotal = FindViewById<TextView>(Resource.Id.tboxRemoteTotalPoints);
 			TextView tboxPointsFiveBonus = FindViewById<TextView>(Resource.Id.tboxScoreFiveBonus);
-			TextView tboxScorePlus = FindViewById<TextView>(Resource.Id.tboxRemoteScore);
+			TextView tboxScore = FindViewById<TextView>(Resource.Id.tboxRemoteScore);
 			boolButtonsEnabled = false;
-			bool boolFive = false;
+			bool boolFull = false;
 
-			tboxScorePlus.Text = "FINAL SCORE:  " + intScore.ToString();
+			tboxScore.Text = "FINAL SCORE:  " + intScore.ToString();
 
 			// Base score is 50 + 50 per hit, plus 100 per hit above 3, plus 500 at exactly 5 hits.
 			// For 5 hits: 50 + 250 + 200 + 500 = 1000, and 2000 with Abundance.
 			int pointsGiven = 50 + (50 * intScore);
 			tboxPointsCorrect.Text = "+50";
-			tboxPointsMult.Text = "+" + ((50 * intScore)).ToString();
+			tboxPointsMult.Text = "+" + (50 * intScore).ToString();
 
 			if (intScore > 3)
 			{
-				boolFive = true;
+				boolFull = true;
 				tboxPointsStreak.Text = "+" + ((intScore - 3) * 100).ToString();
 				pointsGiven = pointsGiven + ((intScore - 3) * 100);
 			}
@@ -1307,8 +1300,7 @@ namespace Android_PsychicMiniGames
 			// this amount again, which doubles the game's points.
 			intFinalPoints = pointsGiven;
 
-			// boolFive is true for any score above 3, not only for 5.
-			MainActivity.CheckChallenges(boolFive, DateTime.Now);
+			MainActivity.CheckChallenges(boolFull, DateTime.Now);
 		}
 
 		public static void SaveScoreData(int score, int points)
@@ -1338,8 +1330,7 @@ namespace Android_PsychicMiniGames
 		{
 			ISharedPreferences sharedPreferences = Application.Context.GetSharedPreferences("Scores", FileCreationMode.Private);
 			// "History: " is the default when no history has been stored yet.
-			string pointsHistory = sharedPreferences.GetString("PointsHistory", "History: ");
-			return pointsHistory;
+			return sharedPreferences.GetString("PointsHistory", "History: ");
 		}
 		#endregion
 
