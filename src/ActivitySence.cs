@@ -242,11 +242,11 @@ namespace Android_PsychicMiniGames
                     int FXHitRand = 0;
                     Random rand = new Random();
                     // Next(1, 4) gives 1 to 3, picking one of the three hit sounds at random.
-                    int intNumHits = rand.Next(1, 4);
+                    int intSound = rand.Next(1, 4);
 
-                    if (intNumHits == 1) { FXHitRand = FXHitLow; }
-                    if (intNumHits == 2) { FXHitRand = FXHitMid; }
-                    if (intNumHits == 3) { FXHitRand = FXHitHigh; }
+                    if (intSound == 1) { FXHitRand = FXHitLow; }
+                    if (intSound == 2) { FXHitRand = FXHitMid; }
+                    if (intSound == 3) { FXHitRand = FXHitHigh; }
 
                     _soundPool.Play(FXHitRand, 1, 1, 1, 0, 1f);
                 }
@@ -305,7 +305,7 @@ namespace Android_PsychicMiniGames
             {
                 try
                 {
-                    Android.OS.Vibrator vibrator = (Android.OS.Vibrator)this.ApplicationContext.GetSystemService("vibrator");
+                    Android.OS.Vibrator vibrator = (Android.OS.Vibrator)this.ApplicationContext.GetSystemService(Context.VibratorService);
                     vibrator.Vibrate(l);
                 }
                 catch
@@ -327,7 +327,7 @@ namespace Android_PsychicMiniGames
             dialog.Show();
         }
         //Charms "Powerups" ------------------------------- 
-        async System.Threading.Tasks.Task TimeTurnerAsync()
+        async Task TimeTurnerAsync()
         {
             // With none of this charm left, the tap becomes a purchase offer instead. The price
             // lookup is awaited before the dialog is built, so the dialog appears only after
@@ -439,7 +439,7 @@ namespace Android_PsychicMiniGames
         /// Same purchase flow as TimeTurnerAsync, for charm slot 1. When a charm is held it is used
         /// at once, with no round check.
         /// </summary>
-        async System.Threading.Tasks.Task FiftyFiftyAsync()
+        async Task FiftyFiftyAsync()
         {
             if (MainActivity.intCharms[1] == 0)
             {
@@ -525,7 +525,7 @@ namespace Android_PsychicMiniGames
         }
 
         //The 2x multiplier for the current game score
-        async System.Threading.Tasks.Task DoubleUpAsync()
+        async Task DoubleUpAsync()
         {
             // Charm slot 2. boolDoubleUp stays set for the rest of this activity and doubles the
             // final points in ShowResult, replacing the premium multiplier rather than stacking
@@ -873,8 +873,7 @@ namespace Android_PsychicMiniGames
             ISharedPreferences sharedPrefs = Android.App.Application.Context.GetSharedPreferences("Scores", FileCreationMode.Private);
             // The default "History: " is the start value of the history string that SaveScoreData
             // appends to.
-            string strCharArray = sharedPrefs.GetString("PointsHistory", "History: ");
-            return strCharArray;
+            return sharedPrefs.GetString("PointsHistory", "History: ");
         }
         private void ExitToMainMenu()
         {
@@ -933,8 +932,8 @@ namespace Android_PsychicMiniGames
         private void GalaxySpinAnimation()
         {
             //First we set the READY For animation Starts -- this is the one that has been cut in half by the black backgound
-            ImageView txtWhatYouSeek = FindViewById<ImageView>(Resource.Id.revealedRock);
-            txtWhatYouSeek.Visibility = ViewStates.Gone;
+            ImageView revealedRock = FindViewById<ImageView>(Resource.Id.revealedRock);
+            revealedRock.Visibility = ViewStates.Gone;
 
             //Now we fire the galaxy off
             ImageView galaxyRockBackground = FindViewById<ImageView>(Resource.Id.galaxyRock);
@@ -965,26 +964,26 @@ namespace Android_PsychicMiniGames
         private void ImageFadeOut(int input, int delay)
         {
             ImageView img = FindViewById<ImageView>(input);
-            Android.Views.Animations.Animation ImageFadeOut = AnimationUtils.LoadAnimation(this, Resource.Animation.fade_out);
+            Android.Views.Animations.Animation fadeOut = AnimationUtils.LoadAnimation(this, Resource.Animation.fade_out);
 
-            ImageFadeOut.StartOffset = delay;
+            fadeOut.StartOffset = delay;
             img.Visibility = ViewStates.Invisible;
-            ImageFadeOut.Duration = 500;
-            img.StartAnimation(ImageFadeOut);
+            fadeOut.Duration = 500;
+            img.StartAnimation(fadeOut);
         }
         private void ImageInRight(int i)
         {
             ImageView img = FindViewById<ImageView>(i);
-            Android.Views.Animations.Animation ImageInLeft = AnimationUtils.LoadAnimation(this, Resource.Animation.pop_in_right);
-            ImageInLeft.StartOffset = 500;
-            img.StartAnimation(ImageInLeft);
+            Android.Views.Animations.Animation popInRight = AnimationUtils.LoadAnimation(this, Resource.Animation.pop_in_right);
+            popInRight.StartOffset = 500;
+            img.StartAnimation(popInRight);
         }
         private void ImageInLeft(int i)
         {
             ImageView img = FindViewById<ImageView>(i);
-            Android.Views.Animations.Animation ImageInRight = AnimationUtils.LoadAnimation(this, Resource.Animation.pop_in_left);
-            ImageInRight.StartOffset = 500;
-            img.StartAnimation(ImageInRight);
+            Android.Views.Animations.Animation popInLeft = AnimationUtils.LoadAnimation(this, Resource.Animation.pop_in_left);
+            popInLeft.StartOffset = 500;
+            img.StartAnimation(popInLeft);
         }
 
         private void ImageInDown(int i)
