@@ -15,7 +15,6 @@ using MainPage.Ads;
 using Android.Gms.Ads.Interstitial;
 using Android.Gms.Ads.Rewarded;
 using static Android_PsychicMiniGames.MainActivity;
-using System.Runtime.InteropServices;
 
 namespace Android_PsychicMiniGames
 {
@@ -263,7 +262,7 @@ namespace Android_PsychicMiniGames
                     Vibrator vibrator = (Vibrator)ApplicationContext.GetSystemService(Context.VibratorService);
                     vibrator.Vibrate(lenInMilliseconds);
                 }
-                catch (Exception ex)
+                catch
                 {
                 }
             }
@@ -424,7 +423,7 @@ namespace Android_PsychicMiniGames
                     mediaBackgroundMusic.Pause();
                 }
             }
-            catch (Exception ex)
+            catch
             {                
             }            
         }
@@ -439,7 +438,7 @@ namespace Android_PsychicMiniGames
                     mediaBackgroundMusic.Start();
                 }
             }
-            catch (Exception ex)
+            catch
             {
             }
             
@@ -760,7 +759,7 @@ namespace Android_PsychicMiniGames
         {
             if (MainActivity.boolMusicOn == true)
             {
-                try { MainActivity.mediaBackgroundMusic.Stop(); } catch (Exception ex) { }                
+                try { MainActivity.mediaBackgroundMusic.Stop(); } catch { }                
             }
             
             Intent intent = new Intent(this, typeof(MainActivity));
@@ -1188,16 +1187,16 @@ namespace Android_PsychicMiniGames
 
             boolButtonsEnabled = false;
             int intPoints;
-            bool boolChallengeRainbow = false;
+            bool boolFull = false;
 
             tvTotalScore.Text = "FINAL SCORE:  " + intScore.ToString();
             intPoints = 50 + (50 * intScore);
             tvPlusFifty.Text = "+50";
             tvPlusFiftyMulti.Text = "+" + (50 * intScore).ToString();
-            // More than four hits also meets the rainbow challenge that CheckChallenges checks.
+            // More than four hits also meets the better-than-odds challenge that CheckChallenges checks.
             if (intScore > 4)
             {
-                boolChallengeRainbow = true;
+                boolFull = true;
                 tvPlusHundred.Text = "+" + ((intScore - 4) * 100).ToString();
                 intPoints = intPoints + ((intScore - 4) * 100);
             }
@@ -1238,7 +1237,7 @@ namespace Android_PsychicMiniGames
 
             //Challenges
 
-            MainActivity.CheckChallenges(boolChallengeRainbow, DateTime.Now);
+            MainActivity.CheckChallenges(boolFull, DateTime.Now);
         }
 
 
@@ -1272,9 +1271,7 @@ namespace Android_PsychicMiniGames
         private static string PointsHistory()
         {
             var prefs = Android.App.Application.Context.GetSharedPreferences("Scores", FileCreationMode.Private);
-            string strPointsHistory = prefs.GetString("PointsHistory", "History: ");
-
-            return strPointsHistory;
+            return prefs.GetString("PointsHistory", "History: ");
         }
 
         private void exceptionCatcher(Exception e, int intErrorMethod)
