@@ -42,7 +42,7 @@ namespace Android_PsychicMiniGames
         private InterstitialAd _adInterstitial;
         private RewardedAd _rewardedAd;
         RewardedVidListenerCustom rewardedVidListener = new RewardedVidListenerCustom();
-        AdlistenerCustom intListener = new AdlistenerCustom();
+        AdlistenerCustom interstitialListener = new AdlistenerCustom();
 
         public static SoundPool _soundPool;
         private int FXHitLow, FXHitMid, FXHitHigh, FXReward, FXPowerup;
@@ -987,12 +987,12 @@ namespace Android_PsychicMiniGames
                 adID = "ca-app-pub-3940256099942544/1033173712";
             }
 
-            Android.Gms.Ads.Hack.InterstitialAd.Load(this, adID, adRequest, intListener);
+            Android.Gms.Ads.Hack.InterstitialAd.Load(this, adID, adRequest, interstitialListener);
             // The handler is added after Load is called; a listener that fires at once could run
             // before it is added.
-            intListener.AdLoaded += () =>
+            interstitialListener.AdLoaded += () =>
             {
-                _adInterstitial = intListener.adInterstitial;
+                _adInterstitial = interstitialListener.adInterstitial;
             };
         }
 

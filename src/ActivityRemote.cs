@@ -42,7 +42,7 @@ namespace Android_PsychicMiniGames
 		private InterstitialAd _adInterstitial;
 		private RewardedAd _rewardedAd;
 		private RewardedVidListenerCustom rewardedVidListener = new RewardedVidListenerCustom();
-		private AdlistenerCustom intListener = new AdlistenerCustom();
+		private AdlistenerCustom interstitialListener = new AdlistenerCustom();
 
 		public static SoundPool _soundPool;
 
@@ -1067,11 +1067,11 @@ namespace Android_PsychicMiniGames
 				adId = "ca-app-pub-3940256099942544/1033173712";
 			}
 
-			Android.Gms.Ads.Hack.InterstitialAd.Load(this, adId, adRequest, intListener);
+			Android.Gms.Ads.Hack.InterstitialAd.Load(this, adId, adRequest, interstitialListener);
 
-			intListener.AdLoaded += () =>
+			interstitialListener.AdLoaded += () =>
 			{
-				_adInterstitial = intListener.adInterstitial;
+				_adInterstitial = interstitialListener.adInterstitial;
 			};
 		}
 

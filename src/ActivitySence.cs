@@ -39,7 +39,7 @@ namespace Android_PsychicMiniGames
 
         //Interstitial Ad
         InterstitialAd _adInterstitial;
-        MainPage.Ads.AdlistenerCustom intListener = new MainPage.Ads.AdlistenerCustom();
+        MainPage.Ads.AdlistenerCustom interstitialListener = new MainPage.Ads.AdlistenerCustom();
 
         //Reward Ad
         RewardedAd _rewardedAd;
@@ -1127,12 +1127,12 @@ namespace Android_PsychicMiniGames
             {
                 adId = "ca-app-pub-3940256099942544/1033173712";
             }
-            Android.Gms.Ads.Hack.InterstitialAd.Load(this, adId, request, intListener);
+            Android.Gms.Ads.Hack.InterstitialAd.Load(this, adId, request, interstitialListener);
 
             //Event for the Ad loaded
-            intListener.AdLoaded += delegate
+            interstitialListener.AdLoaded += delegate
             {
-                _adInterstitial = intListener.adInterstitial;
+                _adInterstitial = interstitialListener.adInterstitial;
             };
         }
 

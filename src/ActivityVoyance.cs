@@ -76,7 +76,7 @@ namespace Android_PsychicMiniGames
         /// </summary>
         bool boolRewardGiven;
         MainPage.Ads.RewardedVidListenerCustom rewardedVidListener = new MainPage.Ads.RewardedVidListenerCustom();
-        MainPage.Ads.AdlistenerCustom intListener = new MainPage.Ads.AdlistenerCustom();
+        MainPage.Ads.AdlistenerCustom interstitialListener = new MainPage.Ads.AdlistenerCustom();
         /// <summary>
         /// Order matters here. RequestWindowFeature must come before SetContentView, and every
         /// FindViewById in the helpers needs the layout already set.
@@ -947,12 +947,12 @@ namespace Android_PsychicMiniGames
             // Skips the load if an ad is already held.
             if (_adInterstitial != null) { return; }
             var adRequest = new Android.Gms.Ads.AdRequest.Builder().Build();
-            string strTestInt = "YOUR_INTERSTITIAL_AD_UNIT_ID";
-            if (MainActivity.testModeAds) { strTestInt = "ca-app-pub-3940256099942544/1033173712"; }
-            Android.Gms.Ads.Hack.InterstitialAd.Load(this, strTestInt, adRequest, intListener);
-            intListener.AdLoaded += () =>
+            string strAdUnitId = "YOUR_INTERSTITIAL_AD_UNIT_ID";
+            if (MainActivity.testModeAds) { strAdUnitId = "ca-app-pub-3940256099942544/1033173712"; }
+            Android.Gms.Ads.Hack.InterstitialAd.Load(this, strAdUnitId, adRequest, interstitialListener);
+            interstitialListener.AdLoaded += () =>
             {
-                _adInterstitial = intListener.adInterstitial;
+                _adInterstitial = interstitialListener.adInterstitial;
             };
         }
         /// <summary>
@@ -1039,12 +1039,12 @@ namespace Android_PsychicMiniGames
 
                 try
                 {
-                    string strTestVid = "YOUR_REWARDED_AD_UNIT_ID";
-                    if (MainActivity.testModeAds) { strTestVid = "ca-app-pub-3940256099942544/5224354917"; }//TEST MODE ADD
+                    string strAdUnitId = "YOUR_REWARDED_AD_UNIT_ID";
+                    if (MainActivity.testModeAds) { strAdUnitId = "ca-app-pub-3940256099942544/5224354917"; }//TEST MODE ADD
                     var adRequest = new Android.Gms.Ads.AdRequest.Builder().Build();
 
                     rewardedVidListener = new MainPage.Ads.RewardedVidListenerCustom();
-                    Android.Gms.Ads.Hack.RewardedAd.Load(this, strTestVid, adRequest, rewardedVidListener);
+                    Android.Gms.Ads.Hack.RewardedAd.Load(this, strAdUnitId, adRequest, rewardedVidListener);
                     rewardedVidListener.AdLoaded += () =>
                     {
                         _rewardedAd = rewardedVidListener.adRewarded;

@@ -55,7 +55,7 @@ namespace Android_PsychicMiniGames
         public static MediaPlayer mediaBackgroundMusic;
 
         //Adverts
-        MainPage.Ads.AdlistenerCustom intlistener = new MainPage.Ads.AdlistenerCustom();
+        MainPage.Ads.AdlistenerCustom interstitialListener = new MainPage.Ads.AdlistenerCustom();
         Android_PsychicMiniGames.Ads.FSCallback fsCallback = new Android_PsychicMiniGames.Ads.FSCallback();
         MainPage.Ads.RewardedVidListenerCustom rewardedVidListener = new MainPage.Ads.RewardedVidListenerCustom();
         private Android.Gms.Ads.Interstitial.InterstitialAd _adInterstitial = null;
@@ -1490,11 +1490,11 @@ namespace Android_PsychicMiniGames
             }
 
             AdRequest adRequest = new AdRequest.Builder().Build();
-            Android.Gms.Ads.Hack.InterstitialAd.Load(this, strAdUnitId, adRequest, intlistener);
+            Android.Gms.Ads.Hack.InterstitialAd.Load(this, strAdUnitId, adRequest, interstitialListener);
 
-            intlistener.AdLoaded += () =>
+            interstitialListener.AdLoaded += () =>
             {
-                _adInterstitial = intlistener.adInterstitial;
+                _adInterstitial = interstitialListener.adInterstitial;
                 _adInterstitial.FullScreenContentCallback = fsCallback;
             };
 
